@@ -1,0 +1,62 @@
+using Logistics.Model;
+using Plugin.Clipboard;
+using System;
+using System.IO;
+using System.Net;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Logistics
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Proof : ContentPage
+    {
+        /// <summary>
+        /// awbno stays null when the parameterless constructor is used, and the request then asks
+        /// for an empty awbno.
+        /// </summary>
+        string awbno, url;
+        public Proof()
+        {
+            InitializeComponent();
+        }
+        public Proof(string _Awbno)
+        {
+            InitializeComponent();
+            awbno = _Awbno;
+        }
+        /// <summary>
+        /// Each time the page shows, it fetches the image address again with a blocking request on
+        /// the UI thread.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            // Expects CompanyURL to already be in app properties and to end with a slash, since
+            // the endpoint name is joined directly onto it.
+            url = Application.Current.Properties["CompanyURL"] as string;
+            System.Net.HttpWebRequest httpWebRequest = (HttpWebRequest)HttpWebRequest.Create(url + "GetPodImages?awbno=" + awbno);
+            httpWebRequest.Method = "GET";
+            HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+            string result;
+            using (var reader = new StreamReader(httpWebResponse.GetResponseStream()))
+            {
+                // Carets are removed from the body, and the remaining text is used as the image
+                // address.
+                result = reader.ReadToEnd().Replace("^", "");
+            }
+
+            try
+            {
+                // A string assigned as a source is turned into an image source by implicit
+                // conversion; failures here are swallowed and leave the image blank.
+                img.Source = result;
+            }
+            catch (Exception ex)
+            {
+
+            }
+
+            base.OnAppearing();
+        }
+    }
+}
