@@ -13,6 +13,8 @@ namespace Logistics
         private NotificationManager manager1;
         private bool notification = false;
 
+        public static string DatabasePath => System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "sqlite1.db3");
+
 
 
         public App(bool shallNavigate,NotificationManager manager)

@@ -1,9 +1,7 @@
 using Android.App;
 using Android.OS;
 using Android.Service.Notification;
-using Logistics.Dependencies;
 using Logistics.Model;
-using Logistics.Strings;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

@@ -42,6 +42,7 @@ namespace Logistics
         public DeliveryReport()
         {
             InitializeComponent();
+            lstDeliveryReport.ItemTemplate = new DataTemplate(CreateDeliveryRowCell);
             NavigationPage.SetHasNavigationBar(this, false);
             url = Application.Current.Properties["CompanyURL"] as string;
             username = Application.Current.Properties["lbluser"] as string;
@@ -111,7 +112,7 @@ namespace Logistics
             Connetion = IsBlogReachableAndRunning();
             if (Connetion)
             {
-                string rto = Convert.ToDateTime(dpFromDate.Date).ToString("yyyy-MM-dd") + "&Todate=" + Convert.ToDateTime(dpToDate.Date).ToString("yyyy-MM-dd") + "&Username=" + username;
+                string rto = Convert.ToDateTime(dpRTOFromDate.Date).ToString("yyyy-MM-dd") + "&Todate=" + Convert.ToDateTime(dpRTOToDate.Date).ToString("yyyy-MM-dd") + "&Username=" + username;
                 await Navigation.PushPopupAsync(new Indicator(ind), true);
                 string data1 = "";
                 try
@@ -142,84 +143,110 @@ namespace Logistics
             }
         }
 
-        /// <summary>
-        /// Same fetch as Delivery_Appearing, run on tap so a changed date range can be reloaded
-        /// without leaving the tab; edits to one copy must be repeated in the other.
-        /// </summary>
-        private async void Delivery_Tapped(object sender, EventArgs e)
+        private void Delivery_Tapped(object sender, EventArgs e)
         {
-            Connetion = IsBlogReachableAndRunning();
-            if (Connetion)
+
+            DateTime fromDate = dpFromDate.Date;
+            DateTime toDate = dpToDate.Date;
+            // Equal From and To dates are allowed and give a one-day range. The alert is not
+            // awaited, so return is what stops the load.
+            if (fromDate > toDate)
             {
-                string report = Convert.ToDateTime(dpFromDate.Date).ToString("yyyy-MM-dd") + "&Todate=" + Convert.ToDateTime(dpToDate.Date).ToString("yyyy-MM-dd") + "&Username=" + username;
-                await Navigation.PushPopupAsync(new Indicator(ind), true);
-                string data = "";
-                try
-                {
-                    data = await client.GetStringAsync(url + strdelivery + report);
-                }
-                catch (HttpRequestException ex)
-                {
-                    try
-                    {
-                        await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                    }
-                    catch (Exception)
-                    {
-                    }
-                    await Navigation.PushAsync(new Network(ex.Message));
-                    return;
-                }
-                lstReport = JsonConvert.DeserializeObject<List<DeliveryReportData>>(data);
-                objReport = new ObservableCollection<DeliveryReportData>(lstReport);
-                lstDeliveryReport.ItemsSource = objReport;
-                lblTotalDelivery.Text = "Total Count " + objReport.Count.ToString() + "  Download";
-                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
+                DisplayAlert("Alert", " From date must  be Lesser than To date.", "OK");
+                return;
             }
-            else
+            Delivery_Appearing(null, null);
+
+        }
+
+        private void RTO_Tapped(object sender, EventArgs e)
+        {
+
+            DateTime fromDate = dpRTOFromDate.Date;
+            DateTime toDate = dpRTOToDate.Date;
+            if (fromDate > toDate)
             {
-                await DisplayAlert("Oops !", "Please Check Your Internet Connection", "Retry");
+                DisplayAlert("Alert", " From date must  be Lesser than To date.", "OK");
+                return;
             }
+            RTO_Appearing(null, null);
+
         }
 
         /// <summary>
-        /// Same fetch as RTO_Appearing, triggered by tap; keep both copies in step.
+        /// Builds the ViewCell template for one shipment row, with fifteen bound labels laid out in
+        /// proportional columns.
         /// </summary>
-        private async void RTO_Tapped(object sender, EventArgs e)
+        private static ViewCell CreateDeliveryRowCell()
         {
-            Connetion = IsBlogReachableAndRunning();
-            if (Connetion)
-            {
-                string rto = Convert.ToDateTime(dpFromDate.Date).ToString("yyyy-MM-dd") + "&Todate=" + Convert.ToDateTime(dpToDate.Date).ToString("yyyy-MM-dd") + "&Username=" + username;
-                await Navigation.PushPopupAsync(new Indicator(ind), true);
-                string data1 = "";
-                try
-                {
-                    data1 = await clientRTO.GetStringAsync(url + strrtoreport + rto);
-                }
-                catch (HttpRequestException ex)
-                {
-                    try
-                    {
-                        await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-                    }
-                    catch (Exception)
-                    {
-                    }
-                    await Navigation.PushAsync(new Network(ex.Message));
-                    return;
-                }
-                lstRTO = JsonConvert.DeserializeObject<List<DeliveryReportData>>(data1);
-                objRTO = new ObservableCollection<DeliveryReportData>(lstRTO);
-                lstRTOReport.ItemsSource = objRTO;
+            var cell = new ViewCell();
+            // Each cell gets its own name scope, so the four named labels resolve per row rather
+            // than clashing across rows.
+            var nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(cell, nameScope);
 
-                CountAwb.Text = "Total Count " + objRTO.Count.ToString() + "  Download";
-                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-            }
-            else
+            var grid = new Grid();
+            // Fifteen star widths, one per report column in display order; the total is 38, so the
+            // consignee column (5) takes 5/38 of the row width. Adding a column here needs a
+            // matching CreateReportLabel index.
+            foreach (var width in new[] { 3, 3, 5, 3, 2, 1, 2, 2, 2, 3, 3, 1, 2, 3, 3 })
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(width, GridUnitType.Star) });
+
+            var lblDest = CreateReportLabel("Destination", 3);
+            var lblmode = CreateReportLabel("Mode", 4);
+            var lblDrsDate = CreateReportLabel("DRSDate", 9);
+            var lblDeliveryDate = CreateReportLabel("DelvDate", 10);
+
+            // Only these four labels are registered by name, so they are the only ones that can be
+            // looked up later through the cell's name scope.
+            RegisterReportLabel(nameScope, "lblDest", lblDest);
+            RegisterReportLabel(nameScope, "lblmode", lblmode);
+            RegisterReportLabel(nameScope, "lblDrsDate", lblDrsDate);
+            RegisterReportLabel(nameScope, "lblDeliveryDate", lblDeliveryDate);
+
+            grid.Children.Add(CreateReportLabel("AWBNumber", 0));
+            grid.Children.Add(CreateReportLabel("BookDate", 1));
+            grid.Children.Add(CreateReportLabel("Consignee", 2));
+            grid.Children.Add(lblDest);
+            grid.Children.Add(lblmode);
+            grid.Children.Add(CreateReportLabel("Qty", 5));
+            grid.Children.Add(CreateReportLabel("ActualWt", 6));
+            grid.Children.Add(CreateReportLabel("Volwt", 7));
+            grid.Children.Add(CreateReportLabel("Amount", 8));
+            grid.Children.Add(lblDrsDate);
+            grid.Children.Add(lblDeliveryDate);
+            grid.Children.Add(CreateReportLabel("Sign", 11));
+            grid.Children.Add(CreateReportLabel("Stamp", 12));
+            grid.Children.Add(CreateReportLabel("RecvName", 13));
+            grid.Children.Add(CreateReportLabel("Remark", 14));
+
+            cell.View = grid;
+            return cell;
+        }
+
+        private static void RegisterReportLabel(Xamarin.Forms.Internals.NameScope nameScope, string name, Label label)
+        {
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName(name, label);
+            // A StyleId that is already set is kept; otherwise the registered name is used as the
+            // StyleId.
+            if (label.StyleId == null)
+                label.StyleId = name;
+        }
+
+        private static Label CreateReportLabel(string path, int column)
+        {
+            var label = new Label
             {
-                await DisplayAlert("Oops !", "Please Check Your Internet Connection", "Retry");
-            }
+                TextColor = Color.FromHex("#2E328D"),
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                VerticalOptions = LayoutOptions.Center,
+                FontSize = Xamarin.Forms.Device.GetNamedSize(NamedSize.Small, typeof(Label))
+            };
+            // Binds to the row item's property named by path, so each path must match a member of
+            // the bound item.
+            label.SetBinding(Label.TextProperty, path);
+            Grid.SetColumn(label, column);
+            return label;
         }
     }
 }

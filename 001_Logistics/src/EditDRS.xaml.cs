@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net.Http;
-using static Plugin.Controls.FloatingLabelEntry.Enumerations;
+using Plugin.Controls.FloatingLabelEntry.Enumerations;
 
 namespace Logistics
 {

@@ -45,7 +45,7 @@ namespace Logistics
         ObservableCollection<VendorMast> Objvendor;
         List<VendorMast> lstvendor;
         Label wt = new Label();
-        CreateManifest cm1 = new CreateManifest();
+        CreateManifest cm1;
 
         /// <summary>
         /// The list, ListView, count and weight labels and CreateManifest belong to the calling

@@ -1,5 +1,6 @@
 using Logistics.Model;
 using Plugin.Clipboard;
+using Plugin.Connectivity;
 using System;
 using System.IO;
 using System.Net;
@@ -16,6 +17,7 @@ namespace Logistics
         /// for an empty awbno.
         /// </summary>
         string awbno, url;
+        bool Connection = false;
         public Proof()
         {
             InitializeComponent();
@@ -25,12 +27,30 @@ namespace Logistics
             InitializeComponent();
             awbno = _Awbno;
         }
+
+        public bool IsBlogReachableAndRunning()
+        {
+            var connectivity = CrossConnectivity.Current;
+
+            if (!connectivity.IsConnected)
+            {
+                return false;
+            }
+            return true;
+        }
         /// <summary>
         /// Each time the page shows, it fetches the image address again with a blocking request on
         /// the UI thread.
         /// </summary>
         protected override void OnAppearing()
         {
+            Connection = IsBlogReachableAndRunning();
+            if (!Connection)
+            {
+                DisplayAlert("Oops !", "Please Check Your Internet Connection", "Retry");
+                base.OnAppearing();
+                return;
+            }
             // Expects CompanyURL to already be in app properties and to end with a slash, since
             // the endpoint name is joined directly onto it.
             url = Application.Current.Properties["CompanyURL"] as string;
@@ -43,6 +63,10 @@ namespace Logistics
                 // Carets are removed from the body, and the remaining text is used as the image
                 // address.
                 result = reader.ReadToEnd().Replace("^", "");
+            }
+            if (string.IsNullOrEmpty(result))
+            {
+                DisplayAlert("Message", "Image Not Available", "ok");
             }
 
             try

@@ -1,5 +1,3 @@
-using Logistics.Forms;
-using Logistics.Helpers;
 using Plugin.Connectivity.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;

@@ -22,5 +22,6 @@ namespace Plugin.Controls.FloatingLabelEntry.Enumerations
         DateTimePicker2 = 13,
         None = 14,
         Test = 15,
+        VisiblePassword = 16,
     }
 }

@@ -1,0 +1,34 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Logistics
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Home : MasterDetailPage
+    {
+        public Home()
+        {
+            InitializeComponent();
+            MasterPage.ListView.ItemSelected += ListView_ItemSelected;
+        }
+
+        /// <summary>
+        /// A menu item with a TargetType opens that page as the detail; one without does nothing.
+        /// </summary>
+        private void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            var item = e.SelectedItem as HomeMenuItem;
+            if (item == null || item.TargetType == null)
+                return;
+
+            var page = (Page)Activator.CreateInstance(item.TargetType);
+            page.Title = item.Title;
+
+            Detail = new NavigationPage(page);
+            IsPresented = false;
+
+            MasterPage.ListView.SelectedItem = null;
+        }
+    }
+}
