@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using Host;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Logistics.Tests
+{
+    /// <summary>
+    /// The backend replacement on a loopback port as every request's proxy, and the app started on
+    /// the phone stand-in with a fresh data folder, as the host starts it.
+    /// </summary>
+    public sealed class TestApp : IDisposable
+    {
+        readonly WebApplication server;
+
+        public Phone Phone => Phone.Current;
+        public string Url { get; }
+        public string Data { get; } = Path.Combine(Path.GetTempPath(), "logistics-test-" + Guid.NewGuid().ToString("N"));
+        public int Kills { get; private set; }
+
+        public TestApp(params string[] serverArgs)
+        {
+            server = Server.Program.Create(serverArgs);
+            server.Urls.Add("http://127.0.0.1:0");
+            server.StartAsync().GetAwaiter().GetResult();
+            Url = server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/') + "/";
+            HttpClient.DefaultProxy = new WebProxy(Url);
+            WebRequest.DefaultWebProxy = new WebProxy(Url);
+            Android.OS.Process.Kill = pid => Kills++;
+            Phone.Crashes.Clear();
+            Launch();
+        }
+
+        public void Launch(params (string, string)[] notifications) => Phone.Launch(Data, false, notifications);
+
+        /// <summary>Starts the app with a registered company, as a second start after registration finds it.</summary>
+        public TestApp Registered(string code = "DEMO")
+        {
+            File.WriteAllText(Path.Combine(Data, "properties.json"), "{\"CompanyURL\":\"" + Url + "\",\"CompanyCode\":\"" + code + "\"}");
+            Launch();
+            return this;
+        }
+
+        public T Page<T>() where T : Xamarin.Forms.Page => Assert.IsType<T>(Phone.CurrentPage);
+
+        public void Dispose()
+        {
+            server.StopAsync().GetAwaiter().GetResult();
+            Assert.Empty(Phone.Crashes);
+        }
+    }
+}
