@@ -14,9 +14,10 @@ namespace Logistics
         }
 
         /// <summary>
-        /// A menu item with a TargetType opens that page as the detail; one without does nothing.
+        /// A menu item with a TargetType opens that page over the detail, so the pages that remove
+        /// themselves when done (CreateMPIN, UserRegister) return to it; one without does nothing.
         /// </summary>
-        private void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        private async void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             var item = e.SelectedItem as HomeMenuItem;
             if (item == null || item.TargetType == null)
@@ -25,10 +26,9 @@ namespace Logistics
             var page = (Page)Activator.CreateInstance(item.TargetType);
             page.Title = item.Title;
 
-            Detail = new NavigationPage(page);
             IsPresented = false;
-
             MasterPage.ListView.SelectedItem = null;
+            await Detail.Navigation.PushAsync(page);
         }
     }
 }

@@ -34,6 +34,7 @@ namespace Logistics
                 // The ticks setting must match how other connections open this file, or stored
                 // dates read back differently.
                 con = new SQLiteConnection(path, storeDateTimeAsTicks: true);
+                con.CreateTable<ProfileDP>();
 
                 ProfileDP dp = new ProfileDP();
                 try

@@ -24,7 +24,8 @@ namespace Logistics
             string targetPin = Application.Current.Properties["MPIN"] as string;
             // A typed PIN passes only when its characters match the saved PIN one for one, in
             // order.
-            pinid.Validator = (arg) => targetPin.ToCharArray().SequenceEqual(arg);
+            // A wrong PIN is reported through validator.
+            pinid.Validator = (arg) => { bool yes = targetPin.ToCharArray().SequenceEqual(arg); if (!yes) validator(arg, yes); return yes; };
             base.OnAppearing();
         }
         protected void validator(IList<char> pin, bool yes)

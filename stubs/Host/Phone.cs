@@ -30,6 +30,8 @@ namespace Host
         readonly List<string> notices = new List<string>();
         readonly PlatformServices services;
         int requestsInFlight;
+        // Handlers of an earlier start that wait for its dropped dialogs: they never end.
+        int abandoned;
         VisualElement focused;
 
         public UiLoop Loop { get; } = new UiLoop();
@@ -42,6 +44,8 @@ namespace Host
 
         Phone()
         {
+            // Waiting callers block pool threads; timers and requests must still find one at once.
+            ThreadPool.SetMinThreads(32, 32);
             services = new PlatformServices(Loop, Path.Combine(Path.GetTempPath(), "logistics-host-store"));
             Loop.AfterEach += Reconcile;
             Loop.Unhandled += ex => { lock (Crashes) Crashes.Add(ex); };
@@ -90,10 +94,13 @@ namespace Host
             var manager = new Android.App.NotificationManager(notifications.Select(n => new Android.App.Notification(n.Title, n.Text)));
             Do(() =>
             {
+                // A new start is a new process: the last run's timers are gone.
+                services.StopTimers();
                 while (PopupNavigation.Instance.PopupStack.Count > 0)
                     PopupNavigation.Instance.PopAsync();
                 dialogs.Clear();
                 notices.Clear();
+                abandoned = Loop.Operations;
                 focused = null;
                 foreach (var page in shown.AsEnumerable().Reverse().ToList())
                     page.SendDisappearing();
@@ -115,17 +122,26 @@ namespace Host
             var until = DateTime.UtcNow.AddMilliseconds(timeoutMilliseconds);
             while (DateTime.UtcNow < until)
             {
+                // The app's async handlers still running are waiting for a request or a dialog.
                 if (Loop.IsIdle && Volatile.Read(ref requestsInFlight) == 0 &&
+                    (Loop.Operations <= abandoned || dialogs.Count > 0) &&
                     (DateTime.UtcNow - Loop.LastActivity).TotalMilliseconds >= quietMilliseconds)
                     return;
                 Thread.Sleep(10);
             }
         }
 
+        /// <summary>How much faster than real time the app's timers run.</summary>
+        public double TimeScale
+        {
+            get => services.TimeScale;
+            set => services.TimeScale = value;
+        }
+
         /// <summary>Lets the given time pass (timers fire), then waits until the app is quiet.</summary>
         public void Wait(double seconds)
         {
-            Thread.Sleep(TimeSpan.FromSeconds(seconds));
+            Thread.Sleep(TimeSpan.FromSeconds(seconds / TimeScale));
             Settle();
         }
 
@@ -202,10 +218,15 @@ namespace Host
 
         public T Find<T>(string name) where T : Element => Get(() => (T)FindElement(name));
 
-        public void Type(string name, string text) => Do(() =>
+        public void Type(string name, string text)
         {
-            var element = FindElement(name);
-            MoveFocus(element as VisualElement);
+            Do(() => MoveFocus(FindElement(name) as VisualElement));
+            Do(() => TypeInto(FindElement(name), name, text));
+        }
+
+        void TypeInto(Element element, string name, string text)
+        {
+            Usable(element, name);
             switch (element)
             {
                 case AutoSuggestBox box: box.Type(text); break;
@@ -213,7 +234,15 @@ namespace Host
                 case InputView input: input.Text = text; break;
                 default: throw new InvalidOperationException(name + " takes no text");
             }
-        });
+        }
+
+        /// <summary>A disabled element (or one in a disabled layout) takes no touch.</summary>
+        static void Usable(Element element, string name)
+        {
+            for (var e = element; e != null && !(e is Page); e = e.Parent)
+                if (e is VisualElement visual && !visual.IsEnabled)
+                    throw new InvalidOperationException(name + " is disabled");
+        }
 
         public void Tap(string name) => Do(() =>
         {
@@ -225,10 +254,10 @@ namespace Host
             }
             if (element == null)
                 throw new InvalidOperationException("nothing to tap: " + name);
+            Usable(element, name);
             if (element is Button button)
             {
-                if (button.IsEnabled)
-                    ((IButtonController)button).SendClicked();
+                ((IButtonController)button).SendClicked();
                 return;
             }
             for (var e = element; e != null; e = e.Parent)
@@ -245,6 +274,7 @@ namespace Host
         public void Pick(string name, string item) => Do(() =>
         {
             var element = FindElement(name);
+            Usable(element, name);
             MoveFocus(element as VisualElement);
             switch (element)
             {
@@ -376,6 +406,8 @@ namespace Host
                     yield return cell;
                 yield break;
             }
+            if (element is Page page && NavigationPage.GetTitleView(page) is View title)
+                yield return title;
             foreach (var child in ((IElementController)element).LogicalChildren)
                 yield return child;
         }
@@ -473,11 +505,11 @@ namespace Host
                     text.AppendLine(indent + line);
                 if (child is ListView list)
                 {
+                    if (list.Header is View header)
+                        Write(text, header, indent + "  ");
                     int row = 0;
                     foreach (Cell cell in ((ITemplatedItemsView<Cell>)list).TemplatedItems)
                         text.AppendLine(indent + "  [" + row++ + "] " + string.Join(" | ", Texts(cell)));
-                    if (list.Header is View header)
-                        Write(text, header, indent + "  ");
                 }
                 else if (!(child is AutoSuggestBox || child is PinView || child is SignaturePadView || child is Cell))
                     Write(text, child, indent);

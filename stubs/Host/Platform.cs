@@ -39,6 +39,15 @@ namespace Host
 
         public bool IsIdle => queue.Count == 0 && Volatile.Read(ref busy) == 0;
 
+        int operations;
+
+        /// <summary>The app's async void methods (its handlers) that have started and not yet ended.</summary>
+        public int Operations => Volatile.Read(ref operations);
+
+        public override void OperationStarted() => Interlocked.Increment(ref operations);
+
+        public override void OperationCompleted() => Interlocked.Decrement(ref operations);
+
         public override void Post(SendOrPostCallback d, object state)
         {
             LastActivity = DateTime.UtcNow;
@@ -212,12 +221,19 @@ namespace Host
 
         public void OpenUriAction(Uri uri) => UriOpened?.Invoke(uri);
 
+        /// <summary>How much faster than real time the app's timers run (the tests speed them up).</summary>
+        public double TimeScale { get; set; } = 1;
+
         /// <summary>Each due time posts the callback to the UI thread; it repeats while the callback returns true.</summary>
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
+            interval = interval / TimeScale;
             System.Threading.Timer timer = null;
             timer = new System.Threading.Timer(_ => loop.Post(__ =>
             {
+                lock (timers)
+                    if (!timers.Contains(timer))
+                        return;
                 if (callback())
                     timer.Change(interval, Timeout.InfiniteTimeSpan);
                 else
@@ -230,6 +246,16 @@ namespace Host
         }
 
         static readonly HashSet<System.Threading.Timer> timers = new HashSet<System.Threading.Timer>();
+
+        public void StopTimers()
+        {
+            lock (timers)
+            {
+                foreach (var timer in timers)
+                    timer.Dispose();
+                timers.Clear();
+            }
+        }
 
         public void QuitApplication() => Android.OS.Process.KillProcess(Android.OS.Process.MyPid());
 

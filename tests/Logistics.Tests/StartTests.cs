@@ -19,7 +19,7 @@ namespace Logistics.Tests
             app.Phone.Type("etrCompanyCode", "DEMO");
             app.Phone.Tap("Register Now");
             Assert.Equal("Version : 1.0", app.Page<Flash>().FindByName<Label>("lblVersion").Text);
-            app.Phone.Wait(2.5);
+            app.Phone.Wait(3);
             app.Page<FirstPage>();
 
             app.Launch();
@@ -52,7 +52,7 @@ namespace Logistics.Tests
         [Fact]
         public void The_landing_page_shows_the_logo_banners_and_branches_and_turns_them()
         {
-            using var app = new TestApp();
+            using var app = new TestApp(1);
             app.Registered();
             app.Phone.Wait(2.5);
             var page = app.Page<FirstPage>();
@@ -60,7 +60,7 @@ namespace Logistics.Tests
             var screen = app.Phone.Render();
             Assert.Contains("image " + app.Url + "banner1.png", screen);
             Assert.Contains("label 12 Ring Road", screen);
-            app.Phone.Wait(5.5);
+            app.Phone.Wait(4.9);
             screen = app.Phone.Render();
             Assert.Contains("image " + app.Url + "banner2.png", screen);
             Assert.Contains("label 4 Dock Street", screen);

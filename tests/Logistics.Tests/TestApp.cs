@@ -27,8 +27,14 @@ namespace Logistics.Tests
         public string Data { get; } = Path.Combine(Path.GetTempPath(), "logistics-test-" + Guid.NewGuid().ToString("N"));
         public int Kills { get; private set; }
 
-        public TestApp(params string[] serverArgs)
+        public TestApp(params string[] serverArgs) : this(10, serverArgs)
         {
+        }
+
+        /// <summary>timeScale: how much faster than real time the app's timers run.</summary>
+        public TestApp(double timeScale, params string[] serverArgs)
+        {
+            Phone.TimeScale = timeScale;
             server = Server.Program.Create(serverArgs);
             server.Urls.Add("http://127.0.0.1:0");
             server.StartAsync().GetAwaiter().GetResult();
@@ -47,6 +53,20 @@ namespace Logistics.Tests
         {
             File.WriteAllText(Path.Combine(Data, "properties.json"), "{\"CompanyURL\":\"" + Url + "\",\"CompanyCode\":\"" + code + "\"}");
             Launch();
+            return this;
+        }
+
+        /// <summary>Logs in from the landing page, as a user does, and lands on Home.</summary>
+        public TestApp SignedIn(string mobile = "9000000001", string password = "delhi1", string code = "DEMO")
+        {
+            Registered(code);
+            Phone.Wait(3);
+            Phone.Tap("LOGIN");
+            Phone.Type("etrUsername", mobile);
+            Phone.Type("etrPassword", password);
+            Phone.Tap("btnLogin");
+            Phone.Answer("OK");
+            Page<HomeDetail>();
             return this;
         }
 
