@@ -722,10 +722,9 @@ namespace Logistics
 
                                 Invoice inv = new Invoice();
 
-                                // Images are keyed by etrAwbNo.Text, not by the AwbNo the server
-                                // returned. In this branch the field is hidden, so it holds
-                                // whatever value was left in it.
-                                inv.AwbNo = etrAwbNo.Text;
+                                // Images are keyed by the AwbNo the server returned; the hidden
+                                // waybill field holds no number in this branch.
+                                inv.AwbNo = AwbNo;
                                 inv.InvoiceImage = count.ToArray();
                                 string json = JsonConvert.SerializeObject(inv);
                                 var httpClient = new HttpClient();
@@ -753,7 +752,7 @@ namespace Logistics
                                 if (countKYC.Count > 0)
                                 {
                                     KYC kYC = new KYC();
-                                    kYC.AwbNo = etrAwbNo.Text;
+                                    kYC.AwbNo = AwbNo;
                                     kYC.KYCImage = countKYC.ToArray();
                                     string jsonKYC = JsonConvert.SerializeObject(kYC);
                                     var httpClient1 = new HttpClient();

@@ -591,7 +591,7 @@ namespace Logistics
                         {
                             //----------------------Start Booking Invoice Image------------------
                             Invoice inv = new Invoice();
-                            inv.AwbNo = etrAwbNo.Text;
+                            inv.AwbNo = AwbNo;
                             inv.InvoiceImage = count.ToArray();
                             string json = JsonConvert.SerializeObject(inv);
                             HttpClient hpclient = new HttpClient();
@@ -612,7 +612,7 @@ namespace Logistics
                             //-------------------End Booking Invoice image----------------
                             //-----------------Start KYC Image --------------------
                             KYC kYC = new KYC();
-                            kYC.AwbNo = etrAwbNo.Text;
+                            kYC.AwbNo = AwbNo;
                             kYC.KYCImage = countKYC.ToArray();
                             string jsonKYC = JsonConvert.SerializeObject(kYC);
                             HttpClient hpclient1 = new HttpClient();

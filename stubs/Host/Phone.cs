@@ -117,7 +117,7 @@ namespace Host
         }
 
         /// <summary>Waits until no work is queued and no request is open for a short while.</summary>
-        public void Settle(int quietMilliseconds = 120, int timeoutMilliseconds = 30000)
+        public void Settle(int quietMilliseconds = 50, int timeoutMilliseconds = 30000)
         {
             var until = DateTime.UtcNow.AddMilliseconds(timeoutMilliseconds);
             while (DateTime.UtcNow < until)
@@ -186,9 +186,32 @@ namespace Host
                 foreach (var page in fresh)
                 {
                     page.IsPlatformEnabled = true;
+                    Hook(page);
                     page.SendAppearing();
                 }
             }
+        }
+
+        readonly HashSet<Element> hooked = new HashSet<Element>();
+
+        /// <summary>Answers focus requests (Focus(), Unfocus()) for the page's elements, as the renderers do.</summary>
+        void Hook(Element element)
+        {
+            if (!hooked.Add(element))
+                return;
+            if (element is Page page)
+                page.DescendantAdded += (s, e) => Hook(e.Element);
+            if (element is VisualElement visual)
+                visual.FocusChangeRequested += (s, request) =>
+                {
+                    if (!request.Focus)
+                        MoveFocus(focused == visual ? null : focused);
+                    else if (visual.IsEnabled && Shows(visual))
+                        MoveFocus(visual);
+                    request.Result = !request.Focus || focused == visual;
+                };
+            foreach (var child in Children(element))
+                Hook(child);
         }
 
         // ---- what the user does ----
@@ -220,12 +243,13 @@ namespace Host
 
         public void Type(string name, string text)
         {
-            Do(() => MoveFocus(FindElement(name) as VisualElement));
+            Do(() => { Modal(); MoveFocus(FindElement(name) as VisualElement); });
             Do(() => TypeInto(FindElement(name), name, text));
         }
 
         void TypeInto(Element element, string name, string text)
         {
+            Modal();
             Usable(element, name);
             switch (element)
             {
@@ -234,6 +258,13 @@ namespace Host
                 case InputView input: input.Text = text; break;
                 default: throw new InvalidOperationException(name + " takes no text");
             }
+        }
+
+        /// <summary>An open alert or action sheet is modal: the page under it takes no touch.</summary>
+        void Modal()
+        {
+            if (dialogs.Count > 0)
+                throw new InvalidOperationException("answer the open dialog first: " + Describe(dialogs.Last()));
         }
 
         /// <summary>A disabled element (or one in a disabled layout) takes no touch.</summary>
@@ -246,6 +277,7 @@ namespace Host
 
         public void Tap(string name) => Do(() =>
         {
+            Modal();
             var element = FindElement(name, throwIfMissing: false) ?? FindByText(name);
             if (element == null && CurrentTabs()?.Children.FirstOrDefault(t => t.Title == name) is Page tab)
             {
@@ -273,6 +305,7 @@ namespace Host
 
         public void Pick(string name, string item) => Do(() =>
         {
+            Modal();
             var element = FindElement(name);
             Usable(element, name);
             MoveFocus(element as VisualElement);
@@ -289,6 +322,7 @@ namespace Host
 
         public void Date(string name, DateTime date) => Do(() =>
         {
+            Modal();
             var picker = (DatePicker)FindElement(name);
             MoveFocus(picker);
             picker.Date = date;
@@ -296,6 +330,7 @@ namespace Host
 
         public void Toggle(string name) => Do(() =>
         {
+            Modal();
             switch (FindElement(name))
             {
                 case Switch toggle: toggle.IsToggled = !toggle.IsToggled; break;
@@ -306,6 +341,7 @@ namespace Host
 
         public void Row(string list, int index) => Do(() =>
         {
+            Modal();
             var view = (ListView)FindElement(list);
             var items = ((ITemplatedItemsView<Cell>)view).TemplatedItems;
             if (index < 0 || index >= items.Count)
@@ -336,6 +372,7 @@ namespace Host
         /// <summary>The back button: it closes the top popup, else goes to the app's pages.</summary>
         public void Back() => Do(() =>
         {
+            Modal();
             if (TopPopup != null)
             {
                 if (!TopPopup.SendBackButtonPressed())
@@ -347,7 +384,10 @@ namespace Host
 
         /// <summary>Draws one stroke across the signature pad.</summary>
         public void Sign(string name) => Do(() =>
-            ((SignaturePadView)FindElement(name)).AddStroke(new[] { new Point(10, 40), new Point(30, 10), new Point(50, 40), new Point(70, 10), new Point(90, 40) }));
+        {
+            Modal();
+            ((SignaturePadView)FindElement(name)).AddStroke(new[] { new Point(10, 40), new Point(30, 10), new Point(50, 40), new Point(70, 10), new Point(90, 40) });
+        });
 
         // ---- finding things on the screen ----
 
@@ -467,11 +507,11 @@ namespace Host
                 if (CurrentTabs() is TabbedPage tabs)
                     text.AppendLine("  tabs: " + string.Join(" | ", tabs.Children.Select(t => t == tabs.CurrentPage ? "[" + t.Title + "]" : t.Title)));
                 Write(text, page, "  ");
+                // The side menu, closed as on the phone: its list rows on one line.
                 if (VisiblePages().OfType<MasterDetailPage>().LastOrDefault() is MasterDetailPage master)
-                {
-                    text.AppendLine("  -- menu --");
-                    Write(text, master.Master, "  ");
-                }
+                    foreach (var menu in Descendants(master.Master).OfType<ListView>())
+                        text.AppendLine("  menu " + menu.StyleId + ": " + string.Join(" | ",
+                            ((ITemplatedItemsView<Cell>)menu).TemplatedItems.Select((cell, row) => "[" + row + "] " + string.Join(" ", Texts(cell).Where(t => !t.StartsWith("image "))))));
             }
             foreach (var dialog in dialogs)
                 text.AppendLine("!! " + Describe(dialog));

@@ -1,4 +1,5 @@
-// Part of the backend stand-in: the answers to the app's requests, computed from the store.
+// Part of the backend stand-in: the answers to the app's requests, computed from the store. Each
+// endpoint is found by its exact name (the app calls Print and print, RunSheet and Runsheet).
 namespace Server
 {
     public partial class Api
@@ -6,49 +7,47 @@ namespace Server
         readonly Store store;
         readonly string files;
         readonly Func<string> baseUrl;
+        readonly Dictionary<string, Func<Request, Reply>> routes = new(StringComparer.Ordinal);
 
         public Api(Store store, string files, Func<string> baseUrl)
         {
             this.store = store;
             this.files = files;
             this.baseUrl = baseUrl;
+            StartRoutes();
+            AccessRoutes();
+            BookingRoutes();
         }
 
-        public Reply Handle(string name, Request q)
-        {
-            switch (name)
-            {
-                // start-up
-                case "GetCompanyurl":
-                    return Reply.Json(store.Companies.Any(c => c.Code == q["CompanyID"]) ? baseUrl() : "");
-                case "getVersion":
-                    return Reply.Json(store.Version);
-                case "getBanner":
-                    return Reply.Json(new { Banner1 = baseUrl() + store.Banners[0], Banner2 = baseUrl() + store.Banners[1], Banner3 = baseUrl() + store.Banners[2] });
-                case "getaddress":
-                    return Reply.Json(store.Addresses);
-                case "Getlogo":
-                    return File("logo.png");
+        public Reply Handle(string name, Request q) => routes.TryGetValue(name, out var route) ? route(q) : File(name);
 
-                // access
-                case "Login":
-                    var user = store.User(q["Username"]);
-                    var origin = user != null && user.Password == q["password"] ? store.Location(user.Location) : null;
-                    return Reply.Json(new { Name = origin != null ? user.Name : "", Origin_Code = origin?.Code ?? "", Origin_Name = origin?.Name ?? "" });
-                case "GetPermission":
-                    var company = store.Companies.FirstOrDefault(c => c.Code == q["CompanyID"]);
-                    return Reply.Json(company?.Permission ?? new Permissions());
-                case "getUserPermission":
-                    var member = store.User(q["User"]);
-                    return member != null && string.Equals(member.Location, q["Location"], StringComparison.OrdinalIgnoreCase)
-                        ? Reply.Json(new { member.Booking, member.Manifest, member.DRS, member.Inscan, member.PodUpdate, member.Report, Error = "" })
-                        : Reply.Json(new { Error = "User not found at this location" });
-                case "Location":
-                    return Reply.Json(store.Locations.Select(l => new { Location_Code = l.Code, Location_Name = l.Name }));
-                case "Createuser":
-                    return Reply.Json(CreateUser(q));
-            }
-            return File(name);
+        void StartRoutes()
+        {
+            routes["GetCompanyurl"] = q => Reply.Json(store.Companies.Any(c => c.Code == q["CompanyID"]) ? baseUrl() : "");
+            routes["getVersion"] = q => Reply.Json(store.Version);
+            routes["getBanner"] = q => Reply.Json(new { Banner1 = baseUrl() + store.Banners[0], Banner2 = baseUrl() + store.Banners[1], Banner3 = baseUrl() + store.Banners[2] });
+            routes["getaddress"] = q => Reply.Json(store.Addresses);
+            routes["Getlogo"] = routes["GetLogo"] = q => File("logo.png");
+        }
+
+        void AccessRoutes()
+        {
+            routes["Login"] = q =>
+            {
+                var user = store.User(q["Username"]);
+                var origin = user != null && user.Password == q["password"] ? store.Location(user.Location) : null;
+                return Reply.Json(new { Name = origin != null ? user.Name : "", Origin_Code = origin?.Code ?? "", Origin_Name = origin?.Name ?? "" });
+            };
+            routes["GetPermission"] = q => Reply.Json(store.Companies.FirstOrDefault(c => c.Code == q["CompanyID"])?.Permission ?? new Permissions());
+            routes["getUserPermission"] = q =>
+            {
+                var user = store.User(q["User"]);
+                return user != null && string.Equals(user.Location, q["Location"], StringComparison.OrdinalIgnoreCase)
+                    ? Reply.Json(new { user.Booking, user.Manifest, user.DRS, user.Inscan, user.PodUpdate, user.Report, Error = "" })
+                    : Reply.Json(new { Error = "User not found at this location" });
+            };
+            routes["Location"] = q => Reply.Json(store.Locations.Select(l => new { Location_Code = l.Code, Location_Name = l.Name }));
+            routes["Createuser"] = q => Reply.Json(CreateUser(q));
         }
 
         /// <summary>A file of the server's data folder (the update package, banners), else 404.</summary>

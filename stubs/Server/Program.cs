@@ -16,8 +16,11 @@ namespace Server
         /// <summary>Builds the server; seedPath defaults to the seed.json beside the program.</summary>
         public static WebApplication Create(string[] args, string seedPath = null)
         {
-            var app = WebApplication.CreateBuilder(args).Build();
+            var builder = WebApplication.CreateBuilder(args);
+            builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
             var store = Store.Load(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            builder.Services.AddSingleton(store);
+            var app = builder.Build();
             if (app.Configuration["AppVersion"] is string version)
                 store.Version = version;
             // The company URL handed out at registration is this server's own address.

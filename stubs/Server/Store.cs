@@ -28,6 +28,54 @@ namespace Server
     public class Location
     {
         public string Code, Name, State;
+        public long AwbStart;
+    }
+
+    public class Product
+    {
+        public string Code, Name;
+        public decimal Gst;
+    }
+
+    public class Destination
+    {
+        public string Code, Name, State;
+    }
+
+    public class Customer
+    {
+        public string Code, Name, Type, Location;
+    }
+
+    public class Step
+    {
+        public DateTime Date;
+        public string Location, Status;
+    }
+
+    /// <summary>One booked shipment, from booking to delivery or return, with its history.</summary>
+    public class Shipment
+    {
+        public string AwbNo, Type, Origin, OriginName, Destination, Customer, CustomerLocation, Shipper, Consignee, Phone, Mode, Pincode, User, DestManifest;
+        public DateTime BookDate;
+        public int Qty;
+        public decimal ActualWt, VolWt, GstPer, CGST, SGST, IGST, TotalGST, TotalAmt, Received, Outstanding;
+        public string PaymentDate, PaymentRemark;
+        public List<string> Invoices = new(), Kyc = new();
+        /// <summary>The branch that holds the shipment now.</summary>
+        public string Branch;
+        public string Status;
+        public int? ManifestNo, DrsNo;
+        public List<Step> History = new();
+        public string ReceiverName, ReceiverPhone, Proof, Remark, Reason;
+        public DateTime? StatusDate;
+        public byte[] PodImage, Sign;
+
+        public void Record(string status, string location, DateTime? when = null)
+        {
+            Status = status;
+            History.Add(new Step { Date = when ?? DateTime.Now, Location = location, Status = status });
+        }
     }
 
     public class Store
@@ -40,10 +88,31 @@ namespace Server
         public List<Address> Addresses = new();
         public List<User> Users = new();
         public List<Location> Locations = new();
+        public List<Product> Products = new();
+        public List<Destination> Destinations = new();
+        public List<Customer> Customers = new();
+        public List<Shipment> Shipments = new();
 
         public static Store Load(string path) => JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options);
 
         public User User(string mobile) => Users.FirstOrDefault(u => u.Mobile == mobile);
+
+        public Shipment Shipment(string awb) => Shipments.FirstOrDefault(s => s.AwbNo == awb);
+
+        public Customer Customer(string code) => Customers.FirstOrDefault(c => string.Equals(c.Code, code, StringComparison.OrdinalIgnoreCase));
+
+        public Product Product(string code) => Products.FirstOrDefault(p => string.Equals(p.Code, code, StringComparison.OrdinalIgnoreCase));
+
+        public Destination Destination(string code) => Destinations.FirstOrDefault(d => string.Equals(d.Code, code, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>The next free number of a branch's airwaybill series.</summary>
+        public string NextAwb(string location)
+        {
+            long number = Location(location)?.AwbStart ?? 9000001;
+            while (Shipment(number.ToString()) != null)
+                number++;
+            return number.ToString();
+        }
 
         public Location Location(string code) => Locations.FirstOrDefault(l => string.Equals(l.Code, code, StringComparison.OrdinalIgnoreCase));
     }

@@ -23,6 +23,7 @@ namespace Logistics.Tests
         readonly WebApplication server;
 
         public Phone Phone => Phone.Current;
+        public Server.Store Store => server.Services.GetRequiredService<Server.Store>();
         public string Url { get; }
         public string Data { get; } = Path.Combine(Path.GetTempPath(), "logistics-test-" + Guid.NewGuid().ToString("N"));
         public int Kills { get; private set; }
@@ -69,6 +70,9 @@ namespace Logistics.Tests
             Page<HomeDetail>();
             return this;
         }
+
+        /// <summary>The last activity the app started (a PDF to view), by its URL.</summary>
+        public string StartedActivity() => Phone.TakeNotices().Last(n => n.StartsWith("activity: ")).Split(' ').Last();
 
         public T Page<T>() where T : Xamarin.Forms.Page => Assert.IsType<T>(Phone.CurrentPage);
 

@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using Xunit;
+
+namespace Logistics.Tests
+{
+    public class BookingTests
+    {
+        static void Picture(TestApp app) =>
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "files", "logo.png"), Path.Combine(app.Data, "Pictures", "parcel.png"), true);
+
+        /// <summary>Fills a credit booking form; each field is left for the next, as the user goes.</summary>
+        static void FillCredit(TestApp app, string destination = "BOM-Mumbai")
+        {
+            app.Phone.Type("etrConsignor", "Acme");
+            app.Phone.Pick("etrConsignor", "C101-Acme Traders");
+            app.Phone.Type("etrConsignee", "Ram Lal");
+            app.Phone.Type("etrMode", "Air");
+            app.Phone.Pick("etrMode", "AIR-Air Express");
+            app.Phone.Type("etrDest", destination.Split('-')[1]);
+            app.Phone.Pick("etrDest", destination);
+            app.Phone.Type("etrPinCode", "400069");
+            app.Phone.Type("etrPcs", "2");
+        }
+
+        [Fact]
+        public void A_credit_booking_with_its_own_number_keeps_its_images_and_prints()
+        {
+            using var app = new TestApp().SignedIn();
+            Picture(app);
+            app.Phone.Tap("Booking");
+            app.Phone.Type("etrAwbNo", "5550001");
+            FillCredit(app);
+            foreach (var image in new[] { "imgInvoice", "imgKYC" })
+            {
+                app.Phone.Tap(image);
+                app.Phone.Answer("Take Photo");
+                app.Phone.Answer("No");
+            }
+            app.Phone.Tap("SAVE");
+            Assert.Equal("alert \"Booking \": Booking Saved Successfully  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            app.Phone.Answer("Yes");
+            var pdf = app.StartedActivity();
+            Assert.Equal(app.Url + "Print?&AwbNo=5550001&Location=DEL&LogoUrl=" + app.Url + "GetLogo", pdf);
+            Assert.StartsWith("%PDF", new HttpClient().GetStringAsync(pdf).Result);
+
+            var shipment = app.Store.Shipment("5550001");
+            Assert.Equal(("DEL", "BOM", "C101", "Ram Lal", 2, "Booked"), (shipment.Origin, shipment.Destination, shipment.Customer, shipment.Consignee, shipment.Qty, shipment.Status));
+            var picture = Convert.ToBase64String(File.ReadAllBytes(Path.Combine(app.Data, "Pictures", "parcel.png")));
+            Assert.Equal(new[] { picture }, shipment.Invoices);
+            Assert.Equal(new[] { picture }, shipment.Kyc);
+        }
+
+        [Fact]
+        public void Without_its_own_number_a_booking_takes_the_branch_series_and_its_images_follow_that_number()
+        {
+            using var app = new TestApp().SignedIn();
+            Picture(app);
+            app.Phone.Tap("Booking");
+            app.Phone.Toggle("switchawbno");
+            FillCredit(app);
+            app.Phone.Tap("imgInvoice");
+            app.Phone.Answer("Choose Existing");
+            app.Phone.Answer("No");
+            app.Phone.Tap("SAVE");
+            Assert.Equal("alert \"Booking \": Booking Saved Successfully For Airwaybill Number Of 1000001  [ok]", app.Phone.Dialog);
+            Assert.Single(app.Store.Shipment("1000001").Invoices);
+        }
+
+        [Fact]
+        public void A_manual_number_already_booked_is_refused_when_the_field_is_left()
+        {
+            using var app = new TestApp().SignedIn();
+            app.Phone.Tap("Booking");
+            app.Phone.Type("etrAwbNo", "5550009");
+            FillCredit(app);
+            app.Phone.Tap("SAVE");
+            app.Phone.Answer("ok");
+            app.Phone.Answer("No");
+
+            app.Phone.Type("etrAwbNo", "5550009");
+            app.Phone.Date("dpBookDate", DateTime.Today);
+            Assert.Equal("alert \"Oops !\": Airwaybill 5550009 is already booked  [ok]", app.Phone.Dialog);
+        }
+
+        /// <summary>A cash booking from Delhi; its GST rate comes with the mode, its states with the destination.</summary>
+        static void FillCash(TestApp app, string awb, string destination, string consignee = "Gita")
+        {
+            app.Phone.Type("etrAwbNo", awb);
+            app.Phone.Type("etrConsignor", "Walk");
+            app.Phone.Pick("etrConsignor", "W101-Walk In Delhi");
+            app.Phone.Type("etrShipper", "Counter");
+            app.Phone.Type("etrConsignee", consignee);
+            app.Phone.Type("etrMode", "Air");
+            app.Phone.Pick("etrMode", "AIR-Air Express");
+            app.Phone.Type("etrDest", destination.Split('-')[1]);
+            app.Phone.Pick("etrDest", destination);
+            app.Phone.Type("etrPcs", "3");
+        }
+
+        static void Pay(TestApp app)
+        {
+            app.Phone.Tap("Payment Details");
+            app.Phone.Pick("pPymtMode", "CASH");
+            app.Phone.Type("etrAmt", "1000");
+            Assert.Equal("180.00", app.Phone.Find<Xamarin.Forms.Entry>("etrGST").Text);
+            app.Phone.Type("etrReceivedAmt", "1000");
+            Assert.Equal("180.00", app.Phone.Find<Xamarin.Forms.Entry>("etrbalAmt").Text);
+            app.Phone.Tap("Done");
+        }
+
+        [Fact]
+        public void A_cash_booking_needs_its_payment_and_splits_gst_by_state()
+        {
+            using var app = new TestApp().SignedIn();
+            Picture(app);
+            app.Phone.Tap("Cash Booking");
+            FillCash(app, "7770001", "DEL-Delhi", consignee: "");
+            app.Phone.Tap("SAVE");
+            Assert.Equal("alert \"Error\": Please Enter Payment Details  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            Pay(app);
+            app.Phone.Tap("SAVE");
+            Assert.Equal("alert \"Error\": Required Consignee  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+
+            app.Phone.Type("etrConsignee", "Gita");
+            app.Phone.Tap("imgInvoice");
+            app.Phone.Answer("Take Photo");
+            app.Phone.Answer("No");
+            Assert.Contains("(picture)", app.Phone.Render());
+            app.Phone.Tap("SAVE");
+            app.Phone.Answer("ok");
+            app.Phone.Answer("No");
+            var local = app.Store.Shipment("7770001");
+            Assert.Equal((90m, 90m, 0m, 1180m, 180m), (local.CGST, local.SGST, local.IGST, local.TotalAmt, local.Outstanding));
+            Assert.Single(local.Invoices);
+
+            FillCash(app, "7770002", "GGN-Gurugram");
+            Pay(app);
+            app.Phone.Tap("SAVE");
+            app.Phone.Answer("ok");
+            app.Phone.Answer("No");
+            var other = app.Store.Shipment("7770002");
+            Assert.Equal((0m, 0m, 180m, 18m), (other.CGST, other.SGST, other.IGST, other.GstPer));
+        }
+
+        [Fact]
+        public void The_print_page_opens_the_note_and_the_label_of_a_booked_shipment()
+        {
+            using var app = new TestApp().SignedIn();
+            app.Phone.Tap("Booking");
+            app.Phone.Type("etrAwbNo", "5550002");
+            FillCredit(app);
+            app.Phone.Tap("SAVE");
+            app.Phone.Answer("ok");
+            app.Phone.Answer("No");
+            app.Phone.Back();
+            app.Phone.Tap("Printing");
+            Assert.False(app.Phone.Find<Xamarin.Forms.Button>("btnPrint").IsEnabled);
+            app.Phone.Type("etrAwbNo", "5550002");
+            app.Phone.Tap("btnPrint");
+            Assert.Equal(app.Url + "print?Awbno=5550002&location=DEL&LogoUrl=" + app.Url + "GetLogo", app.StartedActivity());
+            app.Phone.Type("etrAwbNoLabel", "5550002");
+            app.Phone.Tap("btnLabelPrint");
+            var label = app.StartedActivity();
+            Assert.Equal(app.Url + "getLabelPrint?AwbNo=5550002&Origin=DEL", label);
+            var http = new HttpClient();
+            Assert.Equal("application/pdf", http.GetAsync(label).Result.Content.Headers.ContentType.MediaType);
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, http.GetAsync(app.Url + "getLabelPrint?AwbNo=404&Origin=DEL").Result.StatusCode);
+        }
+    }
+}
