@@ -93,6 +93,7 @@ namespace Logistics
                         await Navigation.PushAsync(new Network(exception.Message));
                     }
                     response = JsonConvert.DeserializeObject<GManifest>(str);
+                    await PopupNavigation.Instance.PopAsync(true);
 
                     Error = response.HasError;
                     message = response.Message;

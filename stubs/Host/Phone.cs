@@ -286,6 +286,12 @@ namespace Host
             }
             if (element == null)
                 throw new InvalidOperationException("nothing to tap: " + name);
+            Press(element, name);
+        });
+
+        /// <summary>A touch on the element: a button clicks, else the nearest tap gesture at or above it fires.</summary>
+        static void Press(Element element, string name)
+        {
             Usable(element, name);
             if (element is Button button)
             {
@@ -301,7 +307,7 @@ namespace Host
                 }
             }
             throw new InvalidOperationException(name + " does not react to a tap");
-        });
+        }
 
         public void Pick(string name, string item) => Do(() =>
         {
@@ -339,14 +345,27 @@ namespace Host
             }
         });
 
-        public void Row(string list, int index) => Do(() =>
+        /// <summary>
+        /// Taps a list row: the element showing text in it, else the row's own tap gesture, else
+        /// the list's row tap (ItemTapped, ItemSelected).
+        /// </summary>
+        public void Row(string list, int index, string text = null) => Do(() =>
         {
             Modal();
             var view = (ListView)FindElement(list);
             var items = ((ITemplatedItemsView<Cell>)view).TemplatedItems;
             if (index < 0 || index >= items.Count)
                 throw new InvalidOperationException(list + " has no row " + index);
-            view.NotifyRowTapped(index, items[index]);
+            var inRow = Descendants(items[index]).OfType<View>().Where(Shows).ToList();
+            var target = text == null ? inRow.FirstOrDefault(v => v.GestureRecognizers.Count > 0)
+                : inRow.FirstOrDefault(v => v is Label label && label.Text?.Trim() == text || v is Button button && button.Text?.Trim() == text)
+                  ?? throw new InvalidOperationException("row " + index + " of " + list + " shows no " + text);
+            if (target == null)
+            {
+                view.NotifyRowTapped(index, items[index]);
+                return;
+            }
+            Press(target, text ?? list);
         });
 
         /// <summary>Answers the open alert or action sheet with one of its buttons.</summary>
@@ -501,10 +520,14 @@ namespace Host
                 Write(text, TopPopup, "  ");
             }
             var page = CurrentPage;
-            if (page != null)
+            if (page != null && TopPopup != null)
+                text.AppendLine("== " + page.GetType().Name + " (under the popup) ==");
+            else if (page != null)
             {
-                text.AppendLine("== " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : " \"" + page.Title + "\"") + " ==");
-                if (CurrentTabs() is TabbedPage tabs)
+                var tabs = CurrentTabs();
+                var titled = tabs != null && tabs.CurrentPage == page ? tabs : page;
+                text.AppendLine("== " + titled.GetType().Name + (string.IsNullOrEmpty(titled.Title) ? "" : " \"" + titled.Title + "\"") + " ==");
+                if (tabs != null)
                     text.AppendLine("  tabs: " + string.Join(" | ", tabs.Children.Select(t => t == tabs.CurrentPage ? "[" + t.Title + "]" : t.Title)));
                 Write(text, page, "  ");
                 // The side menu, closed as on the phone: its list rows on one line.

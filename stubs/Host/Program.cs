@@ -58,19 +58,24 @@ namespace Host
                         case "pick": phone.Pick(Arg(1), Arg(2)); break;
                         case "date": phone.Date(Arg(1), DateTime.ParseExact(Arg(2), "yyyy-MM-dd", CultureInfo.InvariantCulture)); break;
                         case "toggle": phone.Toggle(Arg(1)); break;
-                        case "row": phone.Row(Arg(1), int.Parse(Arg(2))); break;
+                        case "row":
+                            var row = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+                            phone.Row(Arg(1), int.Parse(row[2]), row.Length > 3 ? row[3] : null);
+                            break;
                         case "answer": phone.Answer(line.Substring(7).Trim()); break;
                         case "back": phone.Back(); break;
                         case "sign": phone.Sign(Arg(1)); break;
                         case "wait": phone.Wait(double.Parse(Arg(1), CultureInfo.InvariantCulture)); break;
                         case "show": phone.Settle(); break;
                         case "quit": return 0;
-                        default: Console.WriteLine("?? commands: type NAME TEXT, tap NAME, pick NAME ITEM, date NAME yyyy-MM-dd, toggle NAME, row LIST INDEX, answer BUTTON, back, sign NAME, wait SECONDS, show, quit"); continue;
+                        default: Console.WriteLine("?? commands: type NAME TEXT, tap NAME, pick NAME ITEM, date NAME yyyy-MM-dd, toggle NAME, row LIST INDEX [TEXT], answer BUTTON, back, sign NAME, wait SECONDS, show, quit"); continue;
                     }
                 }
                 catch (Exception ex)
                 {
+                    // The screen has not changed: only the reason is shown.
                     Console.WriteLine("?? " + ex.Message);
+                    continue;
                 }
                 Console.Write(phone.Render());
             }

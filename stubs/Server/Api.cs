@@ -17,6 +17,7 @@ namespace Server
             StartRoutes();
             AccessRoutes();
             BookingRoutes();
+            ManifestRoutes();
         }
 
         public Reply Handle(string name, Request q) => routes.TryGetValue(name, out var route) ? route(q) : File(name);

@@ -78,6 +78,20 @@ namespace Server
         }
     }
 
+    public class Vendor
+    {
+        public string Code, Name;
+    }
+
+    /// <summary>A manifest: shipments sent together from one branch to another.</summary>
+    public class Manifest
+    {
+        public int No;
+        public DateTime Date;
+        public string Origin, OriginName, ToBranch, ToBranchName, Mode, VehicleType, VehicleNo, VendorCode, VendorAwbNo, Remark, User;
+        public List<string> Awbs = new();
+    }
+
     public class Store
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
@@ -91,7 +105,9 @@ namespace Server
         public List<Product> Products = new();
         public List<Destination> Destinations = new();
         public List<Customer> Customers = new();
+        public List<Vendor> Vendors = new();
         public List<Shipment> Shipments = new();
+        public List<Manifest> Manifests = new();
 
         public static Store Load(string path) => JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options);
 
@@ -104,6 +120,8 @@ namespace Server
         public Product Product(string code) => Products.FirstOrDefault(p => string.Equals(p.Code, code, StringComparison.OrdinalIgnoreCase));
 
         public Destination Destination(string code) => Destinations.FirstOrDefault(d => string.Equals(d.Code, code, StringComparison.OrdinalIgnoreCase));
+
+        public Manifest Manifest(string no) => Manifests.FirstOrDefault(m => m.No.ToString() == no);
 
         /// <summary>The next free number of a branch's airwaybill series.</summary>
         public string NextAwb(string location)

@@ -71,6 +71,19 @@ namespace Logistics.Tests
             return this;
         }
 
+        /// <summary>A request to the backend as another user of the company would make it.</summary>
+        public string Call(string pathAndQuery) => new HttpClient().GetStringAsync(Url + pathAndQuery).Result;
+
+        /// <summary>Books a credit shipment at a branch, as another booking clerk would.</summary>
+        public void Book(string awb, string origin = "DEL", string destination = "BOM", string date = null) =>
+            Call("Booking?awbno=" + awb + "&Origin=" + origin + "&OriginName=" + origin + "&Destination=" + destination + "&BookDate=" + (date ?? DateTime.Today.ToString("yyyy-MM-dd")) +
+                 "&Consignor=" + (origin == "BOM" ? "C201" : "C101") + "&Shipper=&Consignee=Consignee " + awb + "&Phone=98" + awb.PadLeft(8, '0') + "&Mode=AIR&Pincode=400069&Qty=1&ActualWt=2.5&VolWt=3&Location=" + origin + "&UserName=9000000001&DestManifest=Y&Status=Booked");
+
+        /// <summary>Sends booked shipments from their branch to another on a new manifest; returns its number.</summary>
+        public string Manifest(string origin, string to, params string[] awbs) =>
+            Call("Manifest?Origin=" + origin + "&OriginName=" + origin + "&ToBranch=" + to + "&TobranchName=" + to + "&Mode=AIR&VehicleType=Owner Vehicle&VehicleNo=DL1&VendorCode=&VendorAwbNo=&Remark=&UserName=9000000001&AWBLIST=" + string.Join(",", awbs))
+            .Split("\"ManifestNo\":")[1].TrimEnd('}');
+
         /// <summary>The last activity the app started (a PDF to view), by its URL.</summary>
         public string StartedActivity() => Phone.TakeNotices().Last(n => n.StartsWith("activity: ")).Split(' ').Last();
 

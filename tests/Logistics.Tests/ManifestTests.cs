@@ -1,0 +1,185 @@
+using System.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Logistics.Tests
+{
+    public class ManifestTests
+    {
+        static TestApp AtManifests(params string[] booked)
+        {
+            var app = new TestApp().SignedIn();
+            foreach (var awb in booked)
+                app.Book(awb);
+            app.Phone.Tap("Manifest");
+            return app;
+        }
+
+        [Fact]
+        public void Pending_shipments_are_listed_searched_and_selected_for_a_manifest()
+        {
+            using var app = AtManifests("5001", "5002", "5003");
+            app.Book("5009", destination: "DEL");
+            app.Phone.Tap("Pending Manifest");
+            Assert.Equal(" Shipment Total Count = 3", app.Phone.Find<Label>("CountAwb").Text);
+            app.Phone.Type("sbAwbNo", "5002");
+            Assert.Single(app.Phone.Find<ListView>("lstViewList").ItemsSource.Cast<object>());
+            app.Phone.Type("sbAwbNo", "");
+            app.Phone.Row("lstViewList", 0);
+            app.Phone.Row("lstViewList", 2);
+            Assert.Equal(new[] { "toast: Shipment Selected", "toast: Shipment Selected" }, app.Phone.TakeNotices());
+            Assert.Equal("5003", Plugin.Clipboard.CrossClipboard.Current.Text);
+            app.Phone.Tap("2 Selected, Click Me");
+            var create = app.Page<CreateManifest>();
+            Assert.Equal(new[] { "5001", "5003" }, create.selectedManifests.Select(m => m.AwbNo));
+        }
+
+        [Fact]
+        public void A_manifest_is_generated_to_a_branch_and_printed()
+        {
+            using var app = AtManifests("5001", "5002");
+            app.Phone.Tap("Generate Manifest");
+            app.Phone.Tap("NEXT");
+            Assert.Equal("alert \"Oops !\": Find At Least One Shipment Number  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            foreach (var awb in new[] { "5001", "5002", "5001", "404" })
+            {
+                app.Phone.Type("sbAwbno", awb);
+                app.Phone.Tap("FIND");
+            }
+            Assert.Equal(new[] { "toast: Already Added" }, app.Phone.TakeNotices());
+            Assert.Equal("alert \"Search\": Shipment not found  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            Assert.Equal(("2", "5.000"), (app.Phone.Find<Label>("CountAwb").Text, app.Phone.Find<Label>("lblWeight").Text));
+
+            app.Phone.Tap("NEXT");
+            Assert.IsType<ManifestPopup>(app.Phone.TopPopup);
+            app.Phone.Tap("GENERATE MANIFEST");
+            Assert.Equal("alert \"Error\": Requird To Branch  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            app.Phone.Type("etrdest", "Mum");
+            app.Phone.Pick("etrdest", "BOM-Mumbai");
+            app.Phone.Pick("etrMode", "AIR-Air Express");
+            app.Phone.Pick("etrVehicleType", "Owner Vehicle");
+            app.Phone.Type("etrVehicleNo", "DL01AB1234");
+            app.Phone.Tap("GENERATE MANIFEST");
+            Assert.Equal("alert \"Manifest Generated\": Manifest 101 generated to Mumbai with 2 shipments  [Close]", app.Phone.Dialog);
+            app.Phone.Answer("Close");
+            app.Phone.Answer("Yes");
+            Assert.Equal(app.Url + "ManifestPrint?ManifestNo=101&Location=DEL", app.StartedActivity());
+            Assert.Null(app.Phone.TopPopup);
+            Assert.Equal(new[] { "5001", "5002" }, app.Store.Manifest("101").Awbs);
+            Assert.Equal("Manifested", app.Store.Shipment("5002").Status);
+        }
+
+        [Fact]
+        public void A_manifest_with_a_shipment_no_longer_pending_is_refused()
+        {
+            using var app = AtManifests("5001");
+            app.Phone.Tap("Generate Manifest");
+            app.Phone.Type("sbAwbno", "5001");
+            app.Phone.Tap("FIND");
+            app.Manifest("DEL", "BLR", "5001");
+            app.Phone.Tap("NEXT");
+            app.Phone.Pick("etrdest", "BOM-Mumbai");
+            app.Phone.Pick("etrMode", "AIR-Air Express");
+            app.Phone.Pick("etrVehicleType", "Hired Vehicle");
+            app.Phone.Type("etrVehicleNo", "MH02CD5678");
+            app.Phone.Tap("GENERATE MANIFEST");
+            Assert.Equal("alert \"Error\": Airwaybill 5001 is not pending for manifest at DEL  [Try Again]", app.Phone.Dialog);
+            Assert.Single(app.Store.Manifests);
+        }
+
+        [Fact]
+        public void A_manifest_is_edited_by_adding_and_removing_shipments()
+        {
+            using var app = AtManifests("5001", "5002");
+            var no = app.Manifest("DEL", "BOM", "5001");
+            app.Phone.Tap("Edit Manifest");
+            app.Phone.Type("etrManifestNo", no);
+            app.Phone.Tap("FIND");
+            Assert.Equal(("1", "2.500"), (app.Phone.Find<Label>("CountAwb").Text, app.Phone.Find<Label>("lblWeight").Text));
+            app.Phone.Type("etrAwbno", "5001");
+            app.Phone.Tap("ADD");
+            Assert.Equal("alert \"Search\": This shipment already added bellow !  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            app.Phone.Type("etrAwbno", "5002");
+            app.Phone.Tap("ADD");
+            Assert.Equal("alert \"Success\": Airwaybill 5002 added to manifest 101  [Ok]", app.Phone.Dialog);
+            app.Phone.Answer("Ok");
+            Assert.Equal("2", app.Phone.Find<Label>("CountAwb").Text);
+
+            app.Phone.Row("lstViewList", 0);
+            app.Phone.Tap("Yes");
+            var result = app.Page<ManifestResult>();
+            Assert.Equal("Airwaybill 5001 removed from manifest 101", result.FindByName<Label>("lblMessage").Text);
+            Assert.Null(app.Phone.TopPopup);
+            app.Phone.Tap("Done");
+            Assert.Equal(new[] { "5002" }, app.Store.Manifest(no).Awbs);
+            Assert.Equal("Booked", app.Store.Shipment("5001").Status);
+        }
+
+        [Fact]
+        public void A_manifest_found_by_destination_is_deleted_and_its_shipments_are_pending_again()
+        {
+            using var app = AtManifests("5001", "5002");
+            var no = app.Manifest("DEL", "BOM", "5001", "5002");
+            app.Phone.Tap("Delete Manifest");
+            app.Phone.Type("etrDest", "Mum");
+            app.Phone.Pick("etrDest", "BOM-Mumbai");
+            app.Phone.Tap("btnDestFind");
+            app.Phone.Row("lstManifest", 0);
+            Assert.Equal("Do you want delete ?", app.Phone.Find<Label>("lblMessage").Text);
+            app.Phone.Tap("Yes");
+            Assert.Equal("Manifest Deleted Successfully", app.Page<ManifestDeletePopup>().FindByName<Label>("lblMessage").Text);
+            Assert.Null(app.Store.Manifest(no));
+            Assert.Equal(2, app.Call("PendingManifest?Location=DEL").Split("AwbNo").Length - 1);
+        }
+
+        [Fact]
+        public void Manifests_of_the_date_range_are_viewed_searched_and_reprinted()
+        {
+            using var app = AtManifests("5001", "5002");
+            app.Manifest("DEL", "BOM", "5001");
+            app.Manifest("DEL", "BLR", "5002");
+            app.Phone.Tap("View Manifest");
+            Assert.Equal(" Total Count = 2", app.Phone.Find<Label>("CountAwb").Text);
+            app.Phone.Type("sbViewManifest", "102");
+            Assert.Single(app.Phone.Find<ListView>("lstManifest").ItemsSource.Cast<object>());
+            app.Phone.Row("lstManifest", 0);
+            app.Phone.Answer("Yes");
+            Assert.Equal(app.Url + "ManifestPrint?ManifestNo=102&Location=DEL", app.StartedActivity());
+            app.Phone.Date("dpFromDate", System.DateTime.Today.AddDays(1));
+            app.Phone.Date("dpToDate", System.DateTime.Today.AddDays(2));
+            app.Phone.Tap("SEARCH");
+            Assert.Equal(" Total Count = 0", app.Phone.Find<Label>("CountAwb").Text);
+        }
+
+        [Fact]
+        public void Shipments_arrive_by_inscan_one_by_one_or_by_manifest()
+        {
+            using var app = new TestApp().SignedIn("9000000002", "mumbai2");
+            foreach (var awb in new[] { "5001", "5002", "5003" })
+                app.Book(awb);
+            var first = app.Manifest("DEL", "BOM", "5001", "5002");
+            app.Manifest("DEL", "BOM", "5003");
+            app.Phone.Tap("Inscan");
+            Assert.Equal(" Total Count = 3", app.Phone.Find<Label>("CountAwb").Text);
+            app.Phone.Row("lstShipment", 0);
+            app.Phone.Tap("Yes");
+            Assert.Equal("alert \"Confirmation\": Shipment 5001 inscanned at Mumbai  [Close]", app.Phone.Dialog);
+            app.Phone.Answer("Close");
+            Assert.Equal(" Total Count = 2", app.Phone.Find<Label>("CountAwb").Text);
+
+            app.Phone.Tap("Manifest-Wise");
+            Assert.Equal(" Total Count = 2", app.Phone.Find<Label>("CountManifest").Text);
+            app.Phone.Row("lstManifest", 0);
+            app.Phone.Tap("Yes");
+            Assert.Equal("alert \"Confirmation\": Manifest " + first + " inscanned at Mumbai: 1 shipments  [Close]", app.Phone.Dialog);
+            app.Phone.Answer("Close");
+            Assert.Equal(" Total Count = 1", app.Phone.Find<Label>("CountManifest").Text);
+            Assert.Equal(("BOM", "Inscanned"), (app.Store.Shipment("5002").Branch, app.Store.Shipment("5002").Status));
+            Assert.Equal("DEL", app.Store.Shipment("5003").Branch);
+        }
+    }
+}
