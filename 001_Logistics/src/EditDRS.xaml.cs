@@ -43,7 +43,6 @@ namespace Logistics
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
-            InitializeComponent();
             // These keys must be set in application properties before this page is created; the
             // spelling "OrignName" has to match where it is stored.
             OriginName = Application.Current.Properties["OrignName"] as string;

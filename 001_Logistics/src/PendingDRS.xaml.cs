@@ -41,7 +41,6 @@ namespace Logistics
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
-            InitializeComponent();
             OriginName = Application.Current.Properties["OrignName"] as string;
             user = Application.Current.Properties["lbluser"] as string;
             Origin = Application.Current.Properties["Origin"] as string;

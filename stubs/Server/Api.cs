@@ -18,6 +18,7 @@ namespace Server
             AccessRoutes();
             BookingRoutes();
             ManifestRoutes();
+            DrsRoutes();
         }
 
         public Reply Handle(string name, Request q) => routes.TryGetValue(name, out var route) ? route(q) : File(name);

@@ -45,7 +45,7 @@ namespace Server
                 foreach (var s in m.Awbs.Select(store.Shipment))
                 {
                     s.ManifestNo = null;
-                    s.Record("Booked", m.Origin);
+                    s.Record("Manifest " + m.No + " deleted", m.Origin);
                 }
                 store.Manifests.Remove(m);
                 return Result("Manifest Deleted Successfully", false, m.No);
@@ -97,7 +97,9 @@ namespace Server
 
         /// <summary>Shipments booked at the branch for another place that no manifest holds yet.</summary>
         IEnumerable<Shipment> PendingForManifest(string branch) =>
-            store.Shipments.Where(s => Same(s.Branch, branch) && s.Status == "Booked" && s.ManifestNo == null && !Same(s.Destination, branch));
+            store.Shipments.Where(s => Same(s.Branch, branch) && Same(s.Origin, branch) && s.ManifestNo == null && s.DrsNo == null && !Finished(s) && !Same(s.Destination, branch));
+
+        static bool Finished(Shipment s) => s.Status == "Delivered" || s.Status == "RTO";
 
         object Row(Shipment s) => new
         {
@@ -122,7 +124,7 @@ namespace Server
         {
             s.Branch = m.ToBranch;
             s.Remark = remark;
-            s.Record("Inscanned", m.ToBranch);
+            s.Record("Inscanned at " + m.ToBranchName, m.ToBranch);
         }
 
         Reply MakeManifest(Request q)
@@ -147,7 +149,7 @@ namespace Server
             foreach (var s in awbs.Select(store.Shipment))
             {
                 s.ManifestNo = m.No;
-                s.Record("Manifested", m.Origin);
+                s.Record("Manifested to " + m.ToBranchName, m.Origin);
             }
             return Result("Manifest " + m.No + " generated to " + to.Name + " with " + awbs.Length + " shipments", false, m.No);
         }
@@ -165,13 +167,13 @@ namespace Server
                     return Result("Airwaybill " + q["AWBNO"] + " is not pending for manifest at " + m.Origin, true, m.No);
                 m.Awbs.Add(s.AwbNo);
                 s.ManifestNo = m.No;
-                s.Record("Manifested", m.Origin);
+                s.Record("Manifested to " + m.ToBranchName, m.Origin);
                 return Result("Airwaybill " + s.AwbNo + " added to manifest " + m.No, false, m.No);
             }
             if (s == null || !m.Awbs.Remove(s.AwbNo))
                 return Result("Airwaybill " + q["AWBNO"] + " is not on manifest " + m.No, true, m.No);
             s.ManifestNo = null;
-            s.Record("Booked", m.Origin);
+            s.Record("Removed from manifest " + m.No, m.Origin);
             return Result("Airwaybill " + s.AwbNo + " removed from manifest " + m.No, false, m.No);
         }
     }

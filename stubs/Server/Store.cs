@@ -92,6 +92,21 @@ namespace Server
         public List<string> Awbs = new();
     }
 
+    public class Employee
+    {
+        public int EmployeeCode;
+        public string Name, Mobile, Location;
+    }
+
+    /// <summary>A delivery run sheet: shipments handed to one delivery person of a branch.</summary>
+    public class Drs
+    {
+        public int No;
+        public DateTime Date;
+        public string Branch, BranchName, Vehicle, Boy, Mobile, Remark, User;
+        public List<string> Awbs = new();
+    }
+
     public class Store
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
@@ -108,6 +123,8 @@ namespace Server
         public List<Vendor> Vendors = new();
         public List<Shipment> Shipments = new();
         public List<Manifest> Manifests = new();
+        public List<Employee> Employees = new();
+        public List<Drs> Runsheets = new();
 
         public static Store Load(string path) => JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options);
 
@@ -120,6 +137,8 @@ namespace Server
         public Product Product(string code) => Products.FirstOrDefault(p => string.Equals(p.Code, code, StringComparison.OrdinalIgnoreCase));
 
         public Destination Destination(string code) => Destinations.FirstOrDefault(d => string.Equals(d.Code, code, StringComparison.OrdinalIgnoreCase));
+
+        public Drs Drs(string no) => Runsheets.FirstOrDefault(d => d.No.ToString() == no);
 
         public Manifest Manifest(string no) => Manifests.FirstOrDefault(m => m.No.ToString() == no);
 

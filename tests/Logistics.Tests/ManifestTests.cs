@@ -69,7 +69,7 @@ namespace Logistics.Tests
             Assert.Equal(app.Url + "ManifestPrint?ManifestNo=101&Location=DEL", app.StartedActivity());
             Assert.Null(app.Phone.TopPopup);
             Assert.Equal(new[] { "5001", "5002" }, app.Store.Manifest("101").Awbs);
-            Assert.Equal("Manifested", app.Store.Shipment("5002").Status);
+            Assert.Equal("Manifested to Mumbai", app.Store.Shipment("5002").Status);
         }
 
         [Fact]
@@ -116,7 +116,7 @@ namespace Logistics.Tests
             Assert.Null(app.Phone.TopPopup);
             app.Phone.Tap("Done");
             Assert.Equal(new[] { "5002" }, app.Store.Manifest(no).Awbs);
-            Assert.Equal("Booked", app.Store.Shipment("5001").Status);
+            Assert.Equal("Removed from manifest 101", app.Store.Shipment("5001").Status);
         }
 
         [Fact]
@@ -178,7 +178,7 @@ namespace Logistics.Tests
             Assert.Equal("alert \"Confirmation\": Manifest " + first + " inscanned at Mumbai: 1 shipments  [Close]", app.Phone.Dialog);
             app.Phone.Answer("Close");
             Assert.Equal(" Total Count = 1", app.Phone.Find<Label>("CountManifest").Text);
-            Assert.Equal(("BOM", "Inscanned"), (app.Store.Shipment("5002").Branch, app.Store.Shipment("5002").Status));
+            Assert.Equal(("BOM", "Inscanned at Mumbai"), (app.Store.Shipment("5002").Branch, app.Store.Shipment("5002").Status));
             Assert.Equal("DEL", app.Store.Shipment("5003").Branch);
         }
     }

@@ -84,6 +84,14 @@ namespace Logistics.Tests
             Call("Manifest?Origin=" + origin + "&OriginName=" + origin + "&ToBranch=" + to + "&TobranchName=" + to + "&Mode=AIR&VehicleType=Owner Vehicle&VehicleNo=DL1&VendorCode=&VendorAwbNo=&Remark=&UserName=9000000001&AWBLIST=" + string.Join(",", awbs))
             .Split("\"ManifestNo\":")[1].TrimEnd('}');
 
+        /// <summary>Records the arrival of a manifested shipment at the branch it was sent to.</summary>
+        public void Inscan(string awb, string branch) => Call("InscanByAwb?Awbno=" + awb + "&Origin=" + branch + "&Locationname=" + branch + "&remark=");
+
+        /// <summary>Puts shipments waiting at a branch on a new run sheet; returns its number.</summary>
+        public string Runsheet(string branch, string boy, string mobile, params string[] awbs) =>
+            Call("CreateRunshit?Origin=" + branch + "&OriginName=" + branch + "&UserName=9000000001&Vehicle=MH1&Boy=" + boy + "&Mobile=" + mobile + "&Remark=&AWBNO=" + string.Join(",", awbs))
+            .Split("\"ManifestNo\":")[1].TrimEnd('}');
+
         /// <summary>The last activity the app started (a PDF to view), by its URL.</summary>
         public string StartedActivity() => Phone.TakeNotices().Last(n => n.StartsWith("activity: ")).Split(' ').Last();
 
