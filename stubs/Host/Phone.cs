@@ -346,7 +346,7 @@ namespace Host
         });
 
         /// <summary>
-        /// Taps a list row: the element showing text in it, else the row's own tap gesture, else
+        /// Taps a list row: the element named or showing text in it, else the row's own tap gesture, else
         /// the list's row tap (ItemTapped, ItemSelected).
         /// </summary>
         public void Row(string list, int index, string text = null) => Do(() =>
@@ -358,7 +358,7 @@ namespace Host
                 throw new InvalidOperationException(list + " has no row " + index);
             var inRow = Descendants(items[index]).OfType<View>().Where(Shows).ToList();
             var target = text == null ? inRow.FirstOrDefault(v => v.GestureRecognizers.Count > 0)
-                : inRow.FirstOrDefault(v => v is Label label && label.Text?.Trim() == text || v is Button button && button.Text?.Trim() == text)
+                : inRow.FirstOrDefault(v => v.StyleId == text || v is Label label && label.Text?.Trim() == text || v is Button button && button.Text?.Trim() == text)
                   ?? throw new InvalidOperationException("row " + index + " of " + list + " shows no " + text);
             if (target == null)
             {
@@ -439,7 +439,7 @@ namespace Host
             foreach (var page in SearchOrder())
             {
                 var found = Descendants(page).FirstOrDefault(e =>
-                    (e is Label label && label.Text?.Trim() == text || e is Button button && button.Text?.Trim() == text)
+                    (e is Label label && label.Text?.Trim() == text || e is Button button && button.Text?.Trim() == text || e is Image image && Source(image.Source) == text)
                     && Shows((VisualElement)e));
                 if (found != null)
                     return found;
@@ -584,7 +584,7 @@ namespace Host
             if (element is TextCell textCell)
                 return new[] { textCell.Text, textCell.Detail }.Where(t => !string.IsNullOrEmpty(t));
             return Descendants(element).Where(e => !(e is VisualElement v) || Shows(v)).Select(e =>
-                e is Label label ? label.Text : e is Button button ? "[" + button.Text + "]" : e is Image image ? "image " + Source(image.Source) : null)
+                e is Label label ? label.Text : e is Button button ? "[" + button.Text + "]" : e is Image image ? "image " + (e.StyleId == null ? "" : e.StyleId + ": ") + Source(image.Source) : null)
                 .Where(t => !string.IsNullOrWhiteSpace(t));
         }
 

@@ -19,6 +19,7 @@ namespace Server
             BookingRoutes();
             ManifestRoutes();
             DrsRoutes();
+            DeliveryRoutes();
         }
 
         public Reply Handle(string name, Request q) => routes.TryGetValue(name, out var route) ? route(q) : File(name);

@@ -109,6 +109,7 @@ namespace Server
         {
             d.Awbs.Add(s.AwbNo);
             s.DrsNo = d.No;
+            s.DrsDate = d.Date;
             s.Reason = null;
             s.Record("Out for delivery", d.Branch);
         }

@@ -68,7 +68,7 @@ namespace Server
         public int? ManifestNo, DrsNo;
         public List<Step> History = new();
         public string ReceiverName, ReceiverPhone, Proof, Remark, Reason;
-        public DateTime? StatusDate;
+        public DateTime? StatusDate, DrsDate;
         public byte[] PodImage, Sign;
 
         public void Record(string status, string location, DateTime? when = null)
@@ -125,6 +125,7 @@ namespace Server
         public List<Manifest> Manifests = new();
         public List<Employee> Employees = new();
         public List<Drs> Runsheets = new();
+        public List<string> Reasons = new();
 
         public static Store Load(string path) => JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options);
 

@@ -116,7 +116,7 @@ namespace Logistics.Tests
         public void A_registered_user_can_log_in_and_the_profile_photo_is_kept_and_shown()
         {
             using var app = new TestApp().Registered();
-            File.Copy(Path.Combine(AppContext.BaseDirectory, "files", "logo.png"), Path.Combine(app.Data, "Pictures", "me.png"));
+            var picture = app.Picture();
             app.Phone.Wait(3);
             app.Phone.Tap("LOGIN");
             app.Phone.Tap("REGISTER");
@@ -138,7 +138,7 @@ namespace Logistics.Tests
             app.Phone.Answer("Ok");
             app.Page<Login>();
             using (var db = new SQLiteConnection(App.DatabasePath))
-                Assert.Equal(File.ReadAllBytes(Path.Combine(app.Data, "Pictures", "me.png")), db.Table<ProfileDP>().Last().GetImage);
+                Assert.Equal(picture, db.Table<ProfileDP>().Last().GetImage);
 
             app.Phone.Type("etrUsername", "9123456789");
             app.Phone.Type("etrPassword", "secret");

@@ -8,9 +8,6 @@ namespace Logistics.Tests
 {
     public class BookingTests
     {
-        static void Picture(TestApp app) =>
-            File.Copy(Path.Combine(AppContext.BaseDirectory, "files", "logo.png"), Path.Combine(app.Data, "Pictures", "parcel.png"), true);
-
         /// <summary>Fills a credit booking form; each field is left for the next, as the user goes.</summary>
         static void FillCredit(TestApp app, string destination = "BOM-Mumbai")
         {
@@ -29,7 +26,7 @@ namespace Logistics.Tests
         public void A_credit_booking_with_its_own_number_keeps_its_images_and_prints()
         {
             using var app = new TestApp().SignedIn();
-            Picture(app);
+            var picture = Convert.ToBase64String(app.Picture());
             app.Phone.Tap("Booking");
             app.Phone.Type("etrAwbNo", "5550001");
             FillCredit(app);
@@ -49,7 +46,6 @@ namespace Logistics.Tests
 
             var shipment = app.Store.Shipment("5550001");
             Assert.Equal(("DEL", "BOM", "C101", "Ram Lal", 2, "Booked"), (shipment.Origin, shipment.Destination, shipment.Customer, shipment.Consignee, shipment.Qty, shipment.Status));
-            var picture = Convert.ToBase64String(File.ReadAllBytes(Path.Combine(app.Data, "Pictures", "parcel.png")));
             Assert.Equal(new[] { picture }, shipment.Invoices);
             Assert.Equal(new[] { picture }, shipment.Kyc);
         }
@@ -58,7 +54,7 @@ namespace Logistics.Tests
         public void Without_its_own_number_a_booking_takes_the_branch_series_and_its_images_follow_that_number()
         {
             using var app = new TestApp().SignedIn();
-            Picture(app);
+            app.Picture();
             app.Phone.Tap("Booking");
             app.Phone.Toggle("switchawbno");
             FillCredit(app);
@@ -116,7 +112,7 @@ namespace Logistics.Tests
         public void A_cash_booking_needs_its_payment_and_splits_gst_by_state()
         {
             using var app = new TestApp().SignedIn();
-            Picture(app);
+            app.Picture();
             app.Phone.Tap("Cash Booking");
             FillCash(app, "7770001", "DEL-Delhi", consignee: "");
             app.Phone.Tap("SAVE");

@@ -92,6 +92,24 @@ namespace Logistics.Tests
             Call("CreateRunshit?Origin=" + branch + "&OriginName=" + branch + "&UserName=9000000001&Vehicle=MH1&Boy=" + boy + "&Mobile=" + mobile + "&Remark=&AWBNO=" + string.Join(",", awbs))
             .Split("\"ManifestNo\":")[1].TrimEnd('}');
 
+        /// <summary>A shipment booked at Delhi for Mumbai, manifested, arrived and on a run sheet of the Mumbai rider 9000000004.</summary>
+        public void OutForDelivery(params string[] awbs)
+        {
+            foreach (var awb in awbs)
+                Book(awb);
+            var manifest = Manifest("DEL", "BOM", awbs);
+            Call("InscanBySum?Manifest=" + manifest + "&Origin=DEL&Dest=BOM&Destname=Mumbai&remark=");
+            Runsheet("BOM", "Vijay Shinde", "9000000004", awbs);
+        }
+
+        /// <summary>Puts a picture where the camera and the gallery take theirs from; returns its bytes.</summary>
+        public byte[] Picture()
+        {
+            var picture = Path.Combine(Data, "Pictures", "parcel.png");
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "files", "logo.png"), picture, true);
+            return File.ReadAllBytes(picture);
+        }
+
         /// <summary>The last activity the app started (a PDF to view), by its URL.</summary>
         public string StartedActivity() => Phone.TakeNotices().Last(n => n.StartsWith("activity: ")).Split(' ').Last();
 
