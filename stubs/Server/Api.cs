@@ -20,6 +20,7 @@ namespace Server
             ManifestRoutes();
             DrsRoutes();
             DeliveryRoutes();
+            ReportRoutes();
         }
 
         public Reply Handle(string name, Request q) => routes.TryGetValue(name, out var route) ? route(q) : File(name);
