@@ -39,6 +39,9 @@ namespace Host
         /// <summary>The folder of this phone's data: properties, database, pictures, storage.</summary>
         public static string DataFolder { get; private set; }
 
+        /// <summary>The notifications of the last start, as the app's NotificationManager holds them.</summary>
+        public Android.App.NotificationManager Notifications { get; private set; }
+
         /// <summary>Exceptions that escaped the app's code on the UI thread.</summary>
         public List<Exception> Crashes { get; } = new List<Exception>();
 
@@ -91,7 +94,7 @@ namespace Host
             Android.OS.Environment.ExternalStorageDirectory = new Java.IO.File(Path.Combine(DataFolder, "storage"));
             var version = typeof(Logistics.App).Assembly.GetName().Version;
             Android.App.Application.Context = new Android.Content.Context("com.logistics.app", version.ToString(2));
-            var manager = new Android.App.NotificationManager(notifications.Select(n => new Android.App.Notification(n.Title, n.Text)));
+            var manager = Notifications = new Android.App.NotificationManager(notifications.Select(n => new Android.App.Notification(n.Title, n.Text)));
             Do(() =>
             {
                 // A new start is a new process: the last run's timers are gone.
@@ -102,8 +105,6 @@ namespace Host
                 notices.Clear();
                 abandoned = Loop.Operations;
                 focused = null;
-                foreach (var page in shown.AsEnumerable().Reverse().ToList())
-                    page.SendDisappearing();
                 shown.Clear();
                 new Logistics.App(shallNavigate, manager);
             });
@@ -225,12 +226,12 @@ namespace Host
         public string Dialog => Loop.IsUiThread ? Describe(dialogs.LastOrDefault()) : Get(() => Describe(dialogs.LastOrDefault()));
 
         /// <summary>Toasts, started activities and opened links since the last call.</summary>
-        public List<string> TakeNotices()
+        public List<string> TakeNotices() => Get(() =>
         {
-            var taken = Get(() => notices.ToList());
-            Loop.Invoke(() => notices.Clear());
+            var taken = notices.ToList();
+            notices.Clear();
             return taken;
-        }
+        });
 
         public T Get<T>(Func<T> read)
         {

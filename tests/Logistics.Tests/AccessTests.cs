@@ -140,10 +140,7 @@ namespace Logistics.Tests
             using (var db = new SQLiteConnection(App.DatabasePath))
                 Assert.Equal(picture, db.Table<ProfileDP>().Last().GetImage);
 
-            app.Phone.Type("etrUsername", "9123456789");
-            app.Phone.Type("etrPassword", "secret");
-            app.Phone.Tap("btnLogin");
-            app.Phone.Answer("OK");
+            app.LogIn("9123456789", "secret");
             Assert.IsType<StreamImageSource>(app.Page<HomeDetail>().FindByName<Image>("dp").Source);
             Assert.IsType<StreamImageSource>(app.Phone.Find<Image>("dp").Source);
         }

@@ -127,7 +127,9 @@ namespace Logistics.Tests
             app.Phone.Tap("imgInvoice");
             app.Phone.Answer("Take Photo");
             app.Phone.Answer("No");
-            Assert.Contains("(picture)", app.Phone.Render());
+            app.Phone.Tap("(picture)");
+            Assert.Equal("choose \"Do you want to reset document ?\": [Yes] [No] [Cancel]", app.Phone.Dialog);
+            app.Phone.Answer("No");
             app.Phone.Tap("SAVE");
             app.Phone.Answer("ok");
             app.Phone.Answer("No");

@@ -23,13 +23,7 @@ namespace Logistics.Tests
             Assert.Equal("7002", app.Page<POD>().FindByName<Label>("lblAwbNo").Text);
 
             // A company that delivers straight from booking lists every undelivered shipment.
-            app.Registered("LITE");
-            app.Phone.Wait(3);
-            app.Phone.Tap("LOGIN");
-            app.Phone.Type("etrUsername", "9000000004");
-            app.Phone.Type("etrPassword", "rider4");
-            app.Phone.Tap("btnLogin");
-            app.Phone.Answer("OK");
+            app.SignedIn("9000000004", "rider4", "LITE");
             app.Phone.Tap("POD Update");
             Assert.Equal("3", app.Phone.Find<Label>("CountAwb").Text);
         }

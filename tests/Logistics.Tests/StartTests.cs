@@ -76,8 +76,7 @@ namespace Logistics.Tests
             var rows = page.FindByName<ListView>("lstNotification").ItemsSource.Cast<Model.NoticeData>().ToList();
             Assert.Equal(new[] { "Parcel 5001", "Notice" }, rows.Select(r => r.Title));
             Assert.Equal("Out for delivery", rows[0].Message);
-            app.Launch();
-            app.Page<Flash>();
+            Assert.Empty(app.Phone.Notifications.GetActiveNotifications());
         }
     }
 }

@@ -63,12 +63,18 @@ namespace Logistics.Tests
             Registered(code);
             Phone.Wait(3);
             Phone.Tap("LOGIN");
+            LogIn(mobile, password);
+            Page<HomeDetail>();
+            return this;
+        }
+
+        /// <summary>Fills the login page and logs in.</summary>
+        public void LogIn(string mobile, string password)
+        {
             Phone.Type("etrUsername", mobile);
             Phone.Type("etrPassword", password);
             Phone.Tap("btnLogin");
             Phone.Answer("OK");
-            Page<HomeDetail>();
-            return this;
         }
 
         /// <summary>A request to the backend as another user of the company would make it.</summary>
