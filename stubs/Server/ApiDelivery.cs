@@ -53,7 +53,7 @@ namespace Server
             routes["PodImage"] = q => Image(store.Shipment(q["awbno"])?.PodImage);
         }
 
-        Manifest ManifestOf(Shipment s) => s.ManifestNo == null ? null : store.Manifest(s.ManifestNo.ToString());
+        Manifest ManifestOf(Shipment s) => s?.ManifestNo == null ? null : store.Manifest(s.ManifestNo.ToString());
 
         Reply RunSheets(IEnumerable<Shipment> shipments) => Reply.Json(shipments.Select(s =>
         {
@@ -83,11 +83,12 @@ namespace Server
         object Track(Shipment s)
         {
             var delivered = s?.Status == "Delivered" ? s.StatusDate : null;
+            var vendorAwb = ManifestOf(s)?.VendorAwbNo ?? "";
             return new
             {
-                VendorAwbNo = ManifestOf(s ?? new Shipment())?.VendorAwbNo ?? "", Product = s == null ? "" : store.Product(s.Mode)?.Name ?? "", Client = s?.Type ?? "",
+                VendorAwbNo = vendorAwb, Product = s == null ? "" : store.Product(s.Mode)?.Name ?? "", Client = s?.Type ?? "",
                 Volumetric = s?.VolWt.ToString() ?? "", DelvTime = delivered?.ToString("HH:mm") ?? "", ServiceType = s?.Mode ?? "",
-                ForwardNo = ManifestOf(s ?? new Shipment())?.VendorAwbNo ?? "", Signatory = s?.Proof ?? "", DeliveryDate = delivered?.ToString("yyyy-MM-dd") ?? "",
+                ForwardNo = vendorAwb, Signatory = s?.Proof ?? "", DeliveryDate = delivered?.ToString("yyyy-MM-dd") ?? "",
                 DeliveryTime = delivered?.ToString("HH:mm") ?? "", ReceiverName = s?.ReceiverName ?? "", TelNo = s?.ReceiverPhone ?? "", Remarks = s?.Remark ?? "",
                 AWBNo = s?.AwbNo ?? "", BookingDate = s?.BookDate.ToString("yyyy-MM-dd") ?? "", Origin = s?.OriginName ?? "",
                 Destination = s == null ? "" : store.Destination(s.Destination)?.Name ?? "", Consignor = s == null ? "" : store.Customer(s.Customer)?.Name ?? "",
