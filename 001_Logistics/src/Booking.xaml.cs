@@ -723,7 +723,7 @@ namespace Logistics
                                 Invoice inv = new Invoice();
 
                                 // Images are keyed by the AwbNo the server returned; the hidden
-                                // waybill field holds no number in this branch.
+                                // waybill field may still hold an earlier number in this branch.
                                 inv.AwbNo = AwbNo;
                                 inv.InvoiceImage = count.ToArray();
                                 string json = JsonConvert.SerializeObject(inv);

@@ -168,9 +168,7 @@ namespace Logistics
                 etrVehicleType.Focus();
                 return;
             }
-            // Length is never negative, so this check never fires and an empty vehicle number is
-            // sent.
-            if (etrVehicleNo.Text.Length == -1)
+            if (string.IsNullOrEmpty(etrVehicleNo.Text))
             {
                 await DisplayAlert("Error", "Required Vehicle No", "ok");
                 etrVehicleNo.Focus();

@@ -247,21 +247,11 @@ namespace Android.Widget
     }
 }
 
-namespace Android.Provider
-{
-    public static class Settings
-    {
-    }
-}
-
 namespace Android
 {
     static class AndroidNamespace { }
 }
 
-namespace Android.Graphics { static class GraphicsNamespace { } }
-namespace Android.Locations { static class LocationsNamespace { } }
 namespace Android.Runtime { static class RuntimeNamespace { } }
-namespace Android.Text { static class TextNamespace { } }
 namespace Android.Views { static class ViewsNamespace { } }
 namespace Android.Views.InputMethods { static class InputMethodsNamespace { } }

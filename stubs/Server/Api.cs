@@ -57,7 +57,7 @@ namespace Server
         /// <summary>A file of the server's data folder (the update package, banners), else 404.</summary>
         Reply File(string name)
         {
-            var path = Path.Combine(files, Path.GetFileName(name));
+            var path = Path.Combine(files, name.EndsWith(".apk") ? "update.apk" : Path.GetFileName(name));
             if (name == "" || !System.IO.File.Exists(path))
                 return Reply.Error(404, "no such endpoint or file: " + name);
             var type = name.EndsWith(".png") ? "image/png" : name.EndsWith(".apk") ? "application/vnd.android.package-archive" : "application/octet-stream";

@@ -66,7 +66,7 @@ namespace Server
             };
         }));
 
-        static Reply Image(byte[] image) => image == null ? Reply.Error(404, "No image") : Reply.Bytes(image, "image/png");
+        static Reply Image(byte[] image) => Reply.Bytes(image ?? new byte[0], "image/png");
 
         /// <summary>Stores a Base64 image posted for a shipment.</summary>
         Reply Keep(Request q, string field, Action<Shipment, byte[]> keep)

@@ -68,7 +68,7 @@ namespace Server
                 var s = store.Shipment(q["Awbno"]);
                 var m = s?.ManifestNo == null ? null : store.Manifest(s.ManifestNo.ToString());
                 if (m == null || !Same(m.ToBranch, q["Origin"]) || Same(s.Branch, m.ToBranch))
-                    return Reply.Error(409, "Shipment " + q["Awbno"] + " is not on its way to " + q["Origin"]);
+                    return Text("Shipment " + q["Awbno"] + " is not on its way to " + q["Origin"]);
                 Arrive(s, m, q["remark"]);
                 return Text("Shipment " + s.AwbNo + " inscanned at " + m.ToBranchName);
             };
@@ -76,7 +76,7 @@ namespace Server
             {
                 var m = store.Manifest(q["Manifest"]);
                 if (m == null || !Same(m.Origin, q["Origin"]) || !Same(m.ToBranch, q["Dest"]) || !NotArrived(m).Any())
-                    return Reply.Error(409, "Manifest " + q["Manifest"] + " is not on its way to " + q["Dest"]);
+                    return Text("Manifest " + q["Manifest"] + " is not on its way to " + q["Dest"]);
                 var count = 0;
                 foreach (var s in NotArrived(m).ToList())
                 {

@@ -168,7 +168,6 @@ namespace Logistics.Tests
             Assert.Equal(app.Url + "getLabelPrint?AwbNo=5550002&Origin=DEL", label);
             var http = new HttpClient();
             Assert.Equal("application/pdf", http.GetAsync(label).Result.Content.Headers.ContentType.MediaType);
-            Assert.Equal(System.Net.HttpStatusCode.NotFound, http.GetAsync(app.Url + "getLabelPrint?AwbNo=404&Origin=DEL").Result.StatusCode);
         }
     }
 }

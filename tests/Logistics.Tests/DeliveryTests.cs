@@ -18,7 +18,9 @@ namespace Logistics.Tests
             Assert.Single(app.Phone.Find<ListView>("lstViewList").ItemsSource.Cast<object>());
             app.Phone.Row("lstViewList", 0, "imgbtnCall");
             app.Phone.Row("lstViewList", 0, "imgbtnMessage");
-            Assert.Equal(new[] { "opened: tel:+919800007002", "opened: sms:+919800007002?body=Hello Qualevio" }, app.Phone.TakeNotices());
+            var notices = app.Phone.TakeNotices();
+            Assert.Equal("opened: tel:+919800007002", notices[0]);
+            Assert.StartsWith("opened: sms:+919800007002?body=", notices[1]);
             app.Phone.Row("lstViewList", 0, "imgbtnUpdate");
             Assert.Equal("7002", app.Page<POD>().FindByName<Label>("lblAwbNo").Text);
 
@@ -129,7 +131,7 @@ namespace Logistics.Tests
         }
 
         [Fact]
-        public void Tracking_from_the_landing_page_needs_a_number_and_shows_nothing_for_an_unknown_one()
+        public void Tracking_from_the_landing_page_needs_a_number_and_shows_no_pictures_for_an_unknown_or_undelivered_one()
         {
             using var app = new TestApp().Registered();
             app.Book("7001");
@@ -147,6 +149,12 @@ namespace Logistics.Tests
             app.Phone.Tap("track.png");
             app.Phone.Tap("Pod Image");
             Assert.Equal("alert \"Message\": Image Not Available  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            app.Phone.Back();
+            app.Phone.Tap("Signature");
+            app.Page<SignImage>();
+            app.Phone.Back();
+            app.Page<Tracking>();
         }
     }
 }

@@ -73,7 +73,7 @@ namespace Logistics.Tests
         }
 
         [Fact]
-        public void A_manifest_with_a_shipment_no_longer_pending_is_refused()
+        public void A_manifest_without_a_vehicle_number_or_with_a_shipment_no_longer_pending_is_refused()
         {
             using var app = AtManifests("5001");
             app.Phone.Tap("Generate Manifest");
@@ -84,6 +84,9 @@ namespace Logistics.Tests
             app.Phone.Pick("etrdest", "BOM-Mumbai");
             app.Phone.Pick("etrMode", "AIR-Air Express");
             app.Phone.Pick("etrVehicleType", "Hired Vehicle");
+            app.Phone.Tap("GENERATE MANIFEST");
+            Assert.Equal("alert \"Error\": Required Vehicle No  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
             app.Phone.Type("etrVehicleNo", "MH02CD5678");
             app.Phone.Tap("GENERATE MANIFEST");
             Assert.Equal("alert \"Error\": Airwaybill 5001 is not pending for manifest at DEL  [Try Again]", app.Phone.Dialog);
@@ -180,6 +183,15 @@ namespace Logistics.Tests
             Assert.Equal(" Total Count = 1", app.Phone.Find<Label>("CountManifest").Text);
             Assert.Equal(("BOM", "Inscanned at Mumbai"), (app.Store.Shipment("5002").Branch, app.Store.Shipment("5002").Status));
             Assert.Equal("DEL", app.Store.Shipment("5003").Branch);
+
+            // A list gone stale: another phone inscanned the shipment first.
+            app.Phone.Tap("Shipment-Wise");
+            app.Inscan("5003", "BOM");
+            app.Phone.Row("lstShipment", 0);
+            app.Phone.Tap("btnScan");
+            Assert.Equal("alert \"Confirmation\": Shipment 5003 is not on its way to BOM  [Close]", app.Phone.Dialog);
+            app.Phone.Answer("Close");
+            Assert.Null(app.Phone.TopPopup);
         }
     }
 }

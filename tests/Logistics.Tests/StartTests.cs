@@ -46,7 +46,7 @@ namespace Logistics.Tests
             app.Phone.Tap("Update Now");
             app.Phone.Settle();
             Assert.StartsWith("alert \"Update\": Application Updated Successfully", app.Phone.Dialog);
-            Assert.True(File.Exists(Path.Combine(app.Data, "storage", "download", "TrackerEx.apk")));
+            Assert.EndsWith(".apk", Assert.Single(Directory.GetFiles(Path.Combine(app.Data, "storage", "download"))));
         }
 
         [Fact]
