@@ -18,9 +18,9 @@ namespace Logistics.Tests
             Assert.Single(app.Phone.Find<ListView>("lstViewList").ItemsSource.Cast<object>());
             app.Phone.Row("lstViewList", 0, "imgbtnCall");
             app.Phone.Row("lstViewList", 0, "imgbtnMessage");
-            var notices = app.Phone.TakeNotices();
-            Assert.Equal("opened: tel:+919800007002", notices[0]);
-            Assert.StartsWith("opened: sms:+919800007002?body=", notices[1]);
+            Assert.Collection(app.Phone.TakeNotices(),
+                call => Assert.Equal("opened: tel:+919800007002", call),
+                message => Assert.StartsWith("opened: sms:+919800007002?body=", message));
             app.Phone.Row("lstViewList", 0, "imgbtnUpdate");
             Assert.Equal("7002", app.Page<POD>().FindByName<Label>("lblAwbNo").Text);
 
