@@ -335,7 +335,7 @@ namespace Logistics
                         }
                         // Focus() returns false when the entry cannot take focus, and then this
                         // shows the quantity error even though text is present.
-                        if (etrPcs.Text.Length < 1 || !etrPcs.Focus())
+                        if (string.IsNullOrEmpty(etrPcs.Text) || !etrPcs.Focus())
                         {
                             await DisplayAlert("Error", "Required at least one", "ok");
                             etrPcs.Focus(); return;
@@ -387,18 +387,15 @@ namespace Logistics
 
                                 }
                                 await Navigation.PushAsync(new Network(huh.Message));
+                                return;
                             }
 
-                            // If the status request failed, Mode is still "". Deserialize returns
-                            // null and the next line throws into the outer catch, which pops the
-                            // popup a second time.
                             postAwb = JsonConvert.DeserializeObject<Model.PostAwb>(Mode);
                             string status = postAwb.Status;
                             string Manifest = postAwb.DestManifest;
-                            // Values are joined into the query without URL encoding. A '&', '#' or
-                            // space in the consignee, shipper or phone would split or cut the
-                            // parameters. Customer, destination and mode send only their code
-                            // part.
+                            // The typed shipper and consignee are escaped, so a '&', '#' or space
+                            // cannot split or cut the parameters. Customer, destination and mode
+                            // send only their code part.
                             string strUri = etrAwbNo.Text +
                             "&Origin=" + this.Origin +
 
@@ -407,8 +404,8 @@ namespace Logistics
 
                             "&BookDate=" + Convert.ToDateTime(dpBookDate.Date).ToString("yyyy-MM-dd") +
                             "&Consignor=" + etrConsignor.Text.Split('-')[0] +
-                            "&Shipper=" + etrShipper.Text +
-                            "&Consignee=" + etrConsignee.Text +
+                            "&Shipper=" + Uri.EscapeDataString(etrShipper.Text ?? "") +
+                            "&Consignee=" + Uri.EscapeDataString(etrConsignee.Text ?? "") +
                             "&Phone=" + etrPhone.Text +
                             "&Mode=" + etrMode.Text.Split('-')[0] +
                             "&Pincode=" + etrPinCode.Text +
@@ -438,10 +435,9 @@ namespace Logistics
 
                                 }
                                 await Navigation.PushAsync(new Network(huh.Message));
+                                return;
                             }
 
-                            // On a failed booking request content1 is "", so info becomes null and
-                            // the next line throws into the outer catch.
                             info = JsonConvert.DeserializeObject<Model.BookingInfo>(content1);
 
                             string message = info.Message;
@@ -484,6 +480,7 @@ namespace Logistics
 
                                     }
                                     await Navigation.PushAsync(new Network(huh.Message));
+                                    return;
                                 }
                                 // In this branch the KYC post is sent even with zero images. The
                                 // auto branch skips it when countKYC is empty.
@@ -511,6 +508,7 @@ namespace Logistics
 
                                     }
                                     await Navigation.PushAsync(new Network(huh.Message));
+                                    return;
                                 }
 
                                     // The invoice and KYC results are not checked, so the booking
@@ -611,7 +609,7 @@ namespace Logistics
                     else
                     {
                         //// Auto airwaybil
-                        if (etrPcs.Text.Length < 1 || !etrPcs.Focus())
+                        if (string.IsNullOrEmpty(etrPcs.Text) || !etrPcs.Focus())
                         {
                             await DisplayAlert("Error", "Required at least one", "ok");
                             etrPcs.Focus(); return;
@@ -663,6 +661,7 @@ namespace Logistics
 
                                 }
                                 await Navigation.PushAsync(new Network(huh.Message));
+                                return;
                             }
                             postAwb = JsonConvert.DeserializeObject<Model.PostAwb>(Mode);
                             string status = postAwb.Status;
@@ -673,8 +672,8 @@ namespace Logistics
                             "&Destination=" + etrDest.Text.Split('-')[0] +
                             "&BookDate=" + Convert.ToDateTime(dpBookDate.Date).ToString("yyyy-MM-dd") +
                             "&Consignor=" + etrConsignor.Text.Split('-')[0] +
-                            "&Shipper=" + etrShipper.Text +
-                            "&Consignee=" + etrConsignee.Text +
+                            "&Shipper=" + Uri.EscapeDataString(etrShipper.Text ?? "") +
+                            "&Consignee=" + Uri.EscapeDataString(etrConsignee.Text ?? "") +
                             "&Phone=" + etrPhone.Text +
                             "&Mode=" + etrMode.Text.Split('-')[0] +
                             "&Pincode=" + etrPinCode.Text +
@@ -705,6 +704,7 @@ namespace Logistics
 
                                 }
                                 await Navigation.PushAsync(new Network(huh.Message));
+                                return;
                             }
 
                             info = JsonConvert.DeserializeObject<Model.BookingInfo>(content1);
@@ -747,6 +747,7 @@ namespace Logistics
 
                                     }
                                     await Navigation.PushAsync(new Network(huh.Message));
+                                    return;
                                 }
                                 // KYC images are posted only when any were captured.
                                 if (countKYC.Count > 0)
@@ -775,6 +776,7 @@ namespace Logistics
 
                                         }
                                         await Navigation.PushAsync(new Network(huh.Message));
+                                        return;
                                     }
                                 }
                                 
@@ -870,15 +872,15 @@ namespace Logistics
                 {
                     await DisplayAlert("Oops !", "Please Check Your Internet Connection", "Retry");
                 }
-                // All validity flags are reset after every attempt, whether it succeeded, failed
-                // or returned early before this line. A return inside validation skips this reset.
+                // All validity flags are reset after every attempt that reaches this line. A
+                // return inside validation or after a network failure skips this reset.
                 // After a save, the user must re-leave each field to set its flag again, even if
                 // the text is unchanged.
                 AWBNO = CUST = PHONE = MODE = DEST = PIN = false;
             }
             catch (Exception ex)
             {
-
+                await DisplayAlert("Error", ex.Message, "ok");
             }
             
         }
@@ -1044,8 +1046,8 @@ namespace Logistics
         }
 
         /// <summary>
-        /// Clears the text fields only. Collected images, thumbnails and validity flags are kept,
-        /// so stale photos would still be posted with the next booking.
+        /// Clears the text fields and the collected images with their thumbnails, so no photo is
+        /// posted with the next booking. Validity flags are kept.
         /// </summary>
         private void BtnBookingReset_Clicked(object sender, EventArgs e)
         {
@@ -1068,10 +1070,12 @@ namespace Logistics
             
 
                 file = null; file1 = null;
-             
-
-                
-           
+                lstInvoice.ItemsSource = new List<Invoice>();
+                count = new List<string>();
+                lstInvFile = new List<Invoice>();
+                lstKYCList.ItemsSource = new List<KYC>();
+                countKYC = new List<string>();
+                lstFile = new List<KYC>();
         }
 
        /// <summary>
@@ -1101,9 +1105,8 @@ namespace Logistics
 
                     }
                     await Navigation.PushAsync(new Network(huh.Message));
+                    return;
                 }
-                // If the request failed, loca is still empty. Deserializing then yields null and
-                // the next line throws; the exception is not caught here.
                 loc = JsonConvert.DeserializeObject<Model.LocationMast>(loca);
                 Loc = loc.Location_Code.ToString();
                 Location_Name = loc.Location_Name.ToString();
@@ -1374,7 +1377,7 @@ namespace Logistics
                 string str = await client.GetStringAsync(url+ "checkDuplicate?AwbNo=" + etrAwbNo.Text);
                 // The service returns a JSON string, so the surrounding quotes are stripped. An
                 // empty result means the number is free; any other text is shown as the reason it
-                // cannot be used. AWBNO is not cleared in that case.
+                // cannot be used, and AWBNO is cleared so SAVE refuses the number.
                 string result = str.Replace("\"", string.Empty);
                 if (result == "")
                 {
@@ -1382,6 +1385,7 @@ namespace Logistics
                 }
                 else
                 {
+                    AWBNO = false;
                     await DisplayAlert("Oops !", result, "ok");
                     etrAwbNo.Focus(); return;
                 }

@@ -73,7 +73,7 @@ namespace Logistics
                 {
                     data = await client.GetStringAsync(url + str + fromdate);
                 }
-                catch (HttpRequestException hEX)
+                catch (Exception hEX)
                 {
                     try
                     {
@@ -86,9 +86,8 @@ namespace Logistics
                     await Navigation.PushAsync(new Network(hEX.Message));
                     return;
                 }
-                // A JSON "null" body deserializes to null, and the next line then throws
-                // ArgumentNullException.
-                lstReport = JsonConvert.DeserializeObject<List<SalesReport>>(data);
+                // A JSON "null" body lists nothing.
+                lstReport = JsonConvert.DeserializeObject<List<SalesReport>>(data) ?? new List<SalesReport>();
                 objReport = new ObservableCollection<SalesReport>(lstReport);
                 lstViewList.ItemsSource = objReport;
                 CountAwb.Text = "Total Count " + objReport.Count.ToString() +"  Download";
@@ -96,6 +95,7 @@ namespace Logistics
             }
             else
             {
+                await PopupNavigation.Instance.PopAsync(true);
                 await DisplayAlert("Oops !", "Please Check Your Internet Connection", "Retry");
             }
 
@@ -116,7 +116,7 @@ namespace Logistics
                 {
                     data = await client.GetStringAsync(url + str + fromdate);
                 }
-                catch (HttpRequestException hEX)
+                catch (Exception hEX)
                 {
                     try
                     {
@@ -127,7 +127,7 @@ namespace Logistics
                     await Navigation.PushAsync(new Network(hEX.Message));
                     return;
                 }
-                lstReport = JsonConvert.DeserializeObject<List<SalesReport>>(data);
+                lstReport = JsonConvert.DeserializeObject<List<SalesReport>>(data) ?? new List<SalesReport>();
                 objReport = new ObservableCollection<SalesReport>(lstReport);
                 lstViewList.ItemsSource = objReport;
                 CountAwb.Text = "Total Count " + objReport.Count.ToString() +"  Download";
@@ -135,6 +135,7 @@ namespace Logistics
             }
             else
             {
+                await PopupNavigation.Instance.PopAsync(true);
                 await DisplayAlert("Oops !", "Please Check Your Internet Connection", "Retry");
             }
         }

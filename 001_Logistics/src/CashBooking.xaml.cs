@@ -145,10 +145,11 @@ namespace Logistics
                         await DisplayAlert("LoginError", ex1.Message, "OK");
                     }
                     await Navigation.PushAsync(new Network(ex.Message));
+                    return;
                 }
-                // This pop runs on both the success path and the HttpRequestException path. After
-                // a failure the catch has already tried one pop, so a second pop is attempted. Any
-                // other exception type skips the catch and leaves the indicator popup open.
+                // This pop closes the indicator on the success path; the HttpRequestException path
+                // has already popped it and returned. Any other exception type skips the catch and
+                // leaves the indicator popup open.
                 await PopupNavigation.Instance.PopAsync();
             }
             else
@@ -190,43 +191,43 @@ namespace Logistics
                 if (switchawbno.IsToggled)
                 {
                     etrAwbNo.Focus();
-                    if (etrAwbNo.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrAwbNo.Text))
                     {
                         await DisplayAlert("Error", "Enter Airwaybill Number", "ok");
                         etrDest.Focus();
                         return;
                     }
-                    if (etrDest.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrDest.Text))
                     {
                         await DisplayAlert("Error", "Select Destination", "ok");
                         etrDest.Focus();
                         return;
                     }
-                    if (etrMode.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrMode.Text))
                     {
                         await DisplayAlert("Error", "Select Mode", "ok");
                         etrMode.Focus();
                         return;
                     }
-                    if (etrConsignee.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrConsignee.Text))
                     {
                         await DisplayAlert("Error", "Required Consignee", "ok");
                         etrConsignee.Focus();
                         return;
                     }
-                    if (etrPcs.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrPcs.Text))
                     {
                         await DisplayAlert("Error", "Required At Least One Quantity", "ok");
                         etrPcs.Focus();
                         return;
                     }
-                    if (etrShipper.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrShipper.Text))
                     {
                         await DisplayAlert("Error", "Enter Shipper", "ok");
                         etrShipper.Focus();
                         return;
                     }
-                    if (etrConsignor.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrConsignor.Text))
                     {
                         await DisplayAlert("Error", "Select Consignor", "ok");
                         etrConsignor.Focus();
@@ -277,9 +278,10 @@ namespace Logistics
                             }
                             catch (Exception ex1) {
                             }
-                            // After a network failure the Network page is shown and execution
-                            // continues with an empty response.
+                            // After a network failure the Network page is shown and the booking
+                            // stops there.
                             await Navigation.PushAsync(new Network(ex.Message));
+                            return;
                         }
                         postAwb = JsonConvert.DeserializeObject<PostAwb>(Mode);
                         string status = postAwb.Status;
@@ -309,9 +311,9 @@ namespace Logistics
                             igst = totalGST;
                         }
                         // Codes are taken from the text before the first '-' of each chosen
-                        // suggestion. The booking date is sent as yyyy-MM-dd. The field values are
-                        // joined into the query as typed.
-                        string strUri = etrAwbNo.Text + "&Origin=" + Origin + "&Dest=" + etrDest.Text.Split('-')[0] + "&BookDate=" + Convert.ToDateTime(dpBookDate.Date).ToString("yyyy-MM-dd") + "&Cust=" + etrConsignor.Text.Split('-')[0] + "&Shipper=" + etrShipper.Text + "&Consignee=" + etrConsignee.Text + "&Phone=" + etrPhone.Text + "&Mode=" + etrMode.Text.Split('-')[0] + "&Pincode=" + etrPinCode.Text + "&Qty=" + etrPcs.Text + "&ActualWt=" + actWt + "&VolWt=" + VoluWt + "&Location=" + Loc.ToString() + "&UserName=" + user + "&DestManifest=" + Manifest.ToString() + "&Status=" + status.ToString() + "&GSTper=" + totalGSTPer.ToString() + "&IGSTper=" + igstper.ToString() + "&CGSTPer=" + cgstper.ToString() + "&SGSTper=" + sgstper.ToString() + "&IGST=" + igst.ToString() + "&CGST=" + cgst.ToString() + "&SGST=" + sgst.ToString() + "&TotalGST=" + totalGST.ToString() + "&TotalAmt=" + totalamt + "&PaymentDate=" + date + "&RecvdAmt=" + recvdamt + "&Outstanding=" + outstanding + "&PaymtRemark=" + pymntremark+"&OriginName="+OriginName??"";
+                        // suggestion. The booking date is sent as yyyy-MM-dd. The shipper,
+                        // consignee and payment remark are escaped as typed.
+                        string strUri = etrAwbNo.Text + "&Origin=" + Origin + "&Dest=" + etrDest.Text.Split('-')[0] + "&BookDate=" + Convert.ToDateTime(dpBookDate.Date).ToString("yyyy-MM-dd") + "&Cust=" + etrConsignor.Text.Split('-')[0] + "&Shipper=" + Uri.EscapeDataString(etrShipper.Text) + "&Consignee=" + Uri.EscapeDataString(etrConsignee.Text) + "&Phone=" + etrPhone.Text + "&Mode=" + etrMode.Text.Split('-')[0] + "&Pincode=" + etrPinCode.Text + "&Qty=" + etrPcs.Text + "&ActualWt=" + actWt + "&VolWt=" + VoluWt + "&Location=" + Loc.ToString() + "&UserName=" + user + "&DestManifest=" + Manifest.ToString() + "&Status=" + status.ToString() + "&GSTper=" + totalGSTPer.ToString() + "&IGSTper=" + igstper.ToString() + "&CGSTPer=" + cgstper.ToString() + "&SGSTper=" + sgstper.ToString() + "&IGST=" + igst.ToString() + "&CGST=" + cgst.ToString() + "&SGST=" + sgst.ToString() + "&TotalGST=" + totalGST.ToString() + "&TotalAmt=" + totalamt + "&PaymentDate=" + date + "&RecvdAmt=" + recvdamt + "&Outstanding=" + outstanding + "&PaymtRemark=" + Uri.EscapeDataString(pymntremark)+"&OriginName="+OriginName??"";
                         string str = "";
                         try
                         {
@@ -325,17 +327,19 @@ namespace Logistics
                             }
                             catch (Exception ex1) { }
                             await Navigation.PushAsync(new Network(ex.Message));
+                            return;
                         }
                         info = JsonConvert.DeserializeObject<BookingInfo>(str);
                         string message = info.Message;
                         string AwbNo = info.AwbNo;
                         bool Error = info.HasError;
-                        // A booking the server rejects skips both image uploads and only shows the
-                        // server message.
+                        // A booking the server rejects skips both image uploads and the print
+                        // prompt and only shows the server message; the form is kept.
                         if(Error==true)
                         {
                             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                             await DisplayAlert("Error ", message.ToString(), "ok");
+                            return;
                         }
                         else
                         {
@@ -360,6 +364,7 @@ namespace Logistics
                                 }
                                 catch (Exception ex1) { }
                                 await Navigation.PushAsync(new Network(ex.Message));
+                                return;
                             }
                             //***************End Invoice Image*********************************
                             //***********************Start KYC Image*******************************
@@ -383,11 +388,11 @@ namespace Logistics
                                 }
                                 catch (Exception ex1) { }
                                 await Navigation.PushAsync(new Network(ex.Message));
+                                return;
                             }
                             //***************End KYC Image*********************************
                         }
-                        // Reached whether or not HasError was set, so the result message is always
-                        // shown before the print prompt.
+                        // Reached only when the booking was accepted.
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                         await DisplayAlert("Booking ", message.ToString(), "ok");
                         // Any answer other than "Yes" clears the form. "Cancel" therefore clears
@@ -438,10 +443,16 @@ namespace Logistics
                             etrDest.Text = "";
                             etrShipper.Text = "";
                             etrMode.Text = "";
-                            // Dropping both picked files keeps earlier images from being attached
-                            // to the next booking.
+                            // Dropping the collected images keeps them from being attached to the
+                            // next booking.
                             file = null;
                             file1 = null;
+                            count = new List<string>();
+                            lstInvFile = new List<Invoice>();
+                            lstInvoice.ItemsSource = new List<Invoice>();
+                            countKYC = new List<string>();
+                            lstFile = new List<KYC>();
+                            lstKYCList.ItemsSource = new List<KYC>();
                             etrConsignor.Text = "";
                             etrPhone.Text = "";
                         }
@@ -457,37 +468,37 @@ namespace Logistics
                     // Without the switch, no airwaybill number is required. The number is taken
                     // from the server response instead.
                     etrConsignor.Focus();
-                    if (etrDest.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrDest.Text))
                     {
                         await DisplayAlert("Error", "Select Destination", "ok");
                         etrDest.Focus();
                         return;
                     }
-                    if (etrMode.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrMode.Text))
                     {
                         await DisplayAlert("Error", "Select Mode", "ok");
                         etrMode.Focus();
                         return;
                     }
-                    if (etrConsignee.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrConsignee.Text))
                     {
                         await DisplayAlert("Error", "Required Consignee", "ok");
                         etrConsignee.Focus();
                         return;
                     }
-                    if (etrPcs.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrPcs.Text))
                     {
                         await DisplayAlert("Error", "Required At Least One Quantity", "ok");
                         etrPcs.Focus();
                         return;
                     }
-                    if (etrShipper.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrShipper.Text))
                     {
                         await DisplayAlert("Error", "Enter Shipper", "ok");
                         etrShipper.Focus();
                         return;
                     }
-                    if (etrConsignor.Text.Length < 1)
+                    if (string.IsNullOrEmpty(etrConsignor.Text))
                     {
                         await DisplayAlert("Error", "Select Consignor", "ok");
                         etrConsignor.Focus();
@@ -541,6 +552,7 @@ namespace Logistics
                             }
                             catch (Exception ex1) { }
                             await Navigation.PushAsync(new Network(ex.Message));
+                            return;
                         }
                         postAwb = JsonConvert.DeserializeObject<PostAwb>(Mode);
                         string status = postAwb.Status;
@@ -560,7 +572,7 @@ namespace Logistics
                         }
                         // Built the same way as in the manual number path. The number in etrAwbNo
                         // is empty here, because that entry is hidden while the switch is off.
-                        string strUri = etrAwbNo.Text + "&Origin=" + Origin + "&Dest=" + etrDest.Text.Split('-')[0] + "&BookDate=" + Convert.ToDateTime(dpBookDate.Date).ToString("yyyy-MM-dd") + "&Cust=" + etrConsignor.Text.Split('-')[0] + "&Shipper=" + etrShipper.Text + "&Consignee=" + etrConsignee.Text + "&Phone=" + etrPhone.Text + "&Mode=" + etrMode.Text.Split('-')[0] + "&Pincode=" + etrPinCode.Text + "&Qty=" + etrPcs.Text + "&ActualWt=" + actWt + "&VolWt=" + VoluWt + "&Location=" + Loc.ToString() + "&UserName=" + user + "&DestManifest=" + Manifest.ToString() + "&Status=" + status.ToString() + "&GSTper=" + totalGSTPer.ToString() + "&IGSTper=" + igstper.ToString() + "&CGSTPer=" + cgstper.ToString() + "&SGSTper=" + sgstper.ToString() + "&IGST=" + igst.ToString() + "&CGST=" + cgst.ToString() + "&SGST=" + sgst.ToString() + "&TotalGST=" + totalGST.ToString() + "&TotalAmt=" + totalamt + "&PaymentDate=" + date + "&RecvdAmt=" + recvdamt + "&Outstanding=" + outstanding+"&PaymtRemark="+pymntremark+"&OriginName="+OriginName??"";
+                        string strUri = etrAwbNo.Text + "&Origin=" + Origin + "&Dest=" + etrDest.Text.Split('-')[0] + "&BookDate=" + Convert.ToDateTime(dpBookDate.Date).ToString("yyyy-MM-dd") + "&Cust=" + etrConsignor.Text.Split('-')[0] + "&Shipper=" + Uri.EscapeDataString(etrShipper.Text) + "&Consignee=" + Uri.EscapeDataString(etrConsignee.Text) + "&Phone=" + etrPhone.Text + "&Mode=" + etrMode.Text.Split('-')[0] + "&Pincode=" + etrPinCode.Text + "&Qty=" + etrPcs.Text + "&ActualWt=" + actWt + "&VolWt=" + VoluWt + "&Location=" + Loc.ToString() + "&UserName=" + user + "&DestManifest=" + Manifest.ToString() + "&Status=" + status.ToString() + "&GSTper=" + totalGSTPer.ToString() + "&IGSTper=" + igstper.ToString() + "&CGSTPer=" + cgstper.ToString() + "&SGSTper=" + sgstper.ToString() + "&IGST=" + igst.ToString() + "&CGST=" + cgst.ToString() + "&SGST=" + sgst.ToString() + "&TotalGST=" + totalGST.ToString() + "&TotalAmt=" + totalamt + "&PaymentDate=" + date + "&RecvdAmt=" + recvdamt + "&Outstanding=" + outstanding+"&PaymtRemark="+Uri.EscapeDataString(pymntremark)+"&OriginName="+OriginName??"";
                         
                         string str = "";
                         try
@@ -575,17 +587,19 @@ namespace Logistics
                             }
                             catch (Exception ex1) { }
                             await Navigation.PushAsync(new Network(ex.Message));
+                            return;
                         }
                         info = JsonConvert.DeserializeObject<BookingInfo>(str);
                         string message = info.Message;
                         string AwbNo = info.AwbNo;
                         bool Error = info.HasError;
-                        // On a server error the uploads and the success message are skipped, but
-                        // the print prompt still follows.
+                        // On a server error the uploads, the success message and the print prompt
+                        // are skipped; the form is kept.
                         if (Error == true)
                         {
                             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                             await DisplayAlert("Error ", message.ToString(), "ok");
+                            return;
                         }
                         else
                         {
@@ -608,6 +622,7 @@ namespace Logistics
                                 }
                                 catch (Exception ex1) { }
                                 await Navigation.PushAsync(new Network(ex.Message));
+                                return;
                             }
                             //-------------------End Booking Invoice image----------------
                             //-----------------Start KYC Image --------------------
@@ -629,6 +644,7 @@ namespace Logistics
                                 }
                                 catch (Exception ex1) { }
                                 await Navigation.PushAsync(new Network(ex.Message));
+                                return;
                             }
                             //-----------------End KYC Image-----------------
                             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
@@ -678,6 +694,12 @@ namespace Logistics
                             etrMode.Text = "";
                             file = null;
                             file1 = null;
+                            count = new List<string>();
+                            lstInvFile = new List<Invoice>();
+                            lstInvoice.ItemsSource = new List<Invoice>();
+                            countKYC = new List<string>();
+                            lstFile = new List<KYC>();
+                            lstKYCList.ItemsSource = new List<KYC>();
                             etrConsignor.Text = "";
                             etrPhone.Text = "";
                         }
@@ -698,7 +720,7 @@ namespace Logistics
         private async void Btnpmt_Clicked(object sender, EventArgs e)
         {
             //check mode and destination is empty
-            if (etrMode.Text.Length < 1 || etrDest.Text.Length < 1)
+            if (string.IsNullOrEmpty(etrMode.Text) || string.IsNullOrEmpty(etrDest.Text))
             {
                 await DisplayAlert("Error", "Please Select Mode & Destination ", "ok");
                 etrMode.Focus();
@@ -781,10 +803,11 @@ namespace Logistics
                     }
                     catch (Exception ex1) { }
                     await Navigation.PushAsync(new Network(ex.Message));
+                    return;
                 }
 
                 // The response body is stored as the rate text. Convert.ToDecimal throws on a
-                // non-numeric body, and that is caught below.
+                // non-numeric body, and that is caught below; a failed request has returned.
                 pData.GST = getGST.ToString();
                 GST = Convert.ToDecimal(pData.GST);
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
@@ -815,6 +838,7 @@ namespace Logistics
                 }
                 catch (Exception ex1) { }
                 await Navigation.PushAsync(new Network(ex.Message));
+                return;
             }
             statecode = JsonConvert.DeserializeObject<State>(state);
             // The service answers "-" for a state it cannot resolve. The stored states are then
@@ -871,6 +895,7 @@ namespace Logistics
                     }
                     catch (Exception ex1) { }
                     await Navigation.PushAsync(new Network(ex.Message));
+                    return;
                 }
                 loc = JsonConvert.DeserializeObject<LocationMast>(getcustomer);
                 // Location_Code and Location_Name are read from the server reply for the chosen
@@ -881,8 +906,8 @@ namespace Logistics
             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
         }
         /// <summary>
-        /// Only the entries, the picked files, the remark and the payment flag are reset. GST,
-        /// LocationState, DestState and Loc keep their last values.
+        /// Only the entries, the picked files and collected images, the remark and the payment
+        /// flag are reset. GST, LocationState, DestState and Loc keep their last values.
         /// </summary>
         private void BtnCashBookingReset_Clicked(object sender, EventArgs e)
         {
@@ -901,6 +926,12 @@ namespace Logistics
             etrShipper.Text = "";
             etrMode.Text = "";
             click = false;
+            count = new List<string>();
+            lstInvFile = new List<Invoice>();
+            lstInvoice.ItemsSource = new List<Invoice>();
+            countKYC = new List<string>();
+            lstFile = new List<KYC>();
+            lstKYCList.ItemsSource = new List<KYC>();
         }
 
     

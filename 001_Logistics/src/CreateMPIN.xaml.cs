@@ -4,6 +4,7 @@ using Plugin.Connectivity.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using Android.Content;
 using Android.Widget;
@@ -17,7 +18,7 @@ namespace Logistics
     public partial class CreateMPIN : ContentPage
     {       
         private  GetOrigin login;
-        private  const string urllogin = "Login?Username=";
+        private  const string urllogin = "Login";
         public CreateMPIN()
         {
             NavigationPage.SetHasNavigationBar(this, false);
@@ -54,7 +55,7 @@ namespace Logistics
 
         private void First_TextChanged(object sender, TextChangedEventArgs e)
         {
-            PIN = first.Text;
+            PIN = first.Text + second.Text + third.Text + last.Text;
             second.Focus();
             var text = (Entry)sender;
             var validText = text.Text.ToString().Length;
@@ -67,7 +68,7 @@ namespace Logistics
 
         private void Second_TextChanged(object sender, TextChangedEventArgs e)
         {
-            PIN = PIN + second.Text;
+            PIN = first.Text + second.Text + third.Text + last.Text;
             third.Focus();
             var text = (Entry)sender;
             var validText = text.Text.ToString().Length;
@@ -80,7 +81,7 @@ namespace Logistics
 
         private void Third_TextChanged(object sender, TextChangedEventArgs e)
         {
-            PIN = PIN + third.Text;
+            PIN = first.Text + second.Text + third.Text + last.Text;
             last.Focus();
             var text = (Entry)sender;
             var validText = text.Text.ToString().Length;
@@ -93,7 +94,7 @@ namespace Logistics
 
         private void Last_TextChanged(object sender, TextChangedEventArgs e)
         {
-            PIN = PIN + last.Text;
+            PIN = first.Text + second.Text + third.Text + last.Text;
             var text = (Entry)sender;
             var validText = text.Text.ToString().Length;
             if (validText > 1)
@@ -142,7 +143,7 @@ namespace Logistics
                         string result = "";
                         try
                         {
-                            result = await client.GetStringAsync(url + urllogin + Uri.EscapeDataString(etrUsername.Text) + "&password=" + Uri.EscapeDataString(etrPassword.Text) ?? "");
+                            result = await (await client.PostAsync(url + urllogin, new FormUrlEncodedContent(new Dictionary<string, string> { { "Username", etrUsername.Text }, { "password", etrPassword.Text } }))).EnsureSuccessStatusCode().Content.ReadAsStringAsync();
                         }
                         catch (HttpRequestException ex)
                         {

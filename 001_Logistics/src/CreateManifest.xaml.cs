@@ -56,8 +56,17 @@ namespace Logistics
             {
                 lblHeading.Text = "MANIFEST FROM " + OriginName;
                 await Navigation.PushPopupAsync(new Indicator(ind), true);
-                var result = await client.GetStringAsync(url + pending + Origin);
-                lstManifest = JsonConvert.DeserializeObject<List<PendingManifestData>>(result);
+                try
+                {
+                    var result = await client.GetStringAsync(url + pending + Origin);
+                    lstManifest = JsonConvert.DeserializeObject<List<PendingManifestData>>(result);
+                }
+                catch (Exception ex)
+                {
+                    await PopupNavigation.Instance.PopAsync(true);
+                    await Navigation.PushAsync(new Network(ex.Message));
+                    return;
+                }
                 // pendingManifests must be filled before the loop below, because BtnFind_Clicked
                 // looks waybills up in it.
                 pendingManifests = new ObservableCollection<PendingManifestData>(lstManifest);

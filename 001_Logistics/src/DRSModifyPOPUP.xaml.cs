@@ -104,11 +104,9 @@ namespace Logistics
                             }
                             catch (Exception) { }
                             await Navigation.PushAsync(new Network(ex.Message));
+                            return;
                         }
 
-                        // Runs after the catch as well, with res still empty, so the empty-string
-                        // deserialize gives null and response.HasError throws into the outer
-                        // catch.
                         response = JsonConvert.DeserializeObject<GManifest>(res);
                         Error = response.HasError;
                         message = response.Message;
@@ -122,6 +120,7 @@ namespace Logistics
                         {
                             await DisplayAlert("Error", message, "Try Again");
                             await PopupNavigation.Instance.PopAsync(true);
+                            return;
                         }
                         else
                         {
@@ -144,8 +143,7 @@ namespace Logistics
 
                             await Navigation.PushAsync(new ManifestResult(data, Error, message));
                         }
-                        // Runs after the error branch has already popped once, so an error path
-                        // closes the popup twice.
+                        // Closes this popup after a removal; the error branch has closed it already.
                         await PopupNavigation.Instance.PopAsync(true);
                     }
                     else

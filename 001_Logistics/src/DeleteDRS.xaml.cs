@@ -271,7 +271,9 @@ namespace Logistics
         private void EtrDeliveryBoy_TextChanged(object sender, AutoSuggestBoxTextChangedEventArgs e)
         {
             // Suggestions are names from the loaded list that start with the typed text, ignoring
-            // case.
+            // case; before the list has loaded (or after a failed load) there are none.
+            if (ObjEmp == null)
+                return;
             this.etrDeliveryBoy.ItemsSource = ObjEmp.Where(a => a.Name.ToLower().StartsWith(etrDeliveryBoy.Text.ToLower())).Select(a => a.Name).ToList();
         }
 

@@ -117,8 +117,10 @@ namespace Logistics
                 try
                 {
                     Pcontent2 = await client.GetStringAsync(url + View + date);
+                    // A malformed body fails like a lost connection; a null one lists nothing.
+                    lstView = JsonConvert.DeserializeObject<List<ViewManifestData>>(Pcontent2) ?? new List<ViewManifestData>();
                 }
-                catch (HttpRequestException httpException)
+                catch (Exception httpException)
                 {
                     try
                     {
@@ -128,9 +130,6 @@ namespace Logistics
                     await Navigation.PushAsync(new Network(httpException.Message));
                     return;
                 }
-                // A "null" response leaves lstView null, and building the collection from it then
-                // throws.
-                lstView = JsonConvert.DeserializeObject<List<ViewManifestData>>(Pcontent2);
                 ViewManifests = new ObservableCollection<ViewManifestData>(lstView);
                 lstManifest.ItemsSource = ViewManifests;
                 // This closes the indicator pushed above, so it must run after the list is bound,
@@ -156,8 +155,9 @@ namespace Logistics
                 try
                 {
                     Pcontent3 = await client.GetStringAsync(url + View + date);
+                    lstView = JsonConvert.DeserializeObject<List<ViewManifestData>>(Pcontent3) ?? new List<ViewManifestData>();
                 }
-                catch (HttpRequestException httpException)
+                catch (Exception httpException)
                 {
                     try
                     {
@@ -167,7 +167,6 @@ namespace Logistics
                     await Navigation.PushAsync(new Network(httpException.Message));
                     return;
                 }
-                lstView = JsonConvert.DeserializeObject<List<ViewManifestData>>(Pcontent3);
                 ViewManifests = new ObservableCollection<ViewManifestData>(lstView);
                 lstManifest.ItemsSource = ViewManifests;
                 await PopupNavigation.Instance.PopAsync();
@@ -191,8 +190,9 @@ namespace Logistics
                 try
                 {
                     Pcontent4 = await client.GetStringAsync(url + View + date);
+                    lstView = JsonConvert.DeserializeObject<List<ViewManifestData>>(Pcontent4) ?? new List<ViewManifestData>();
                 }
-                catch (HttpRequestException httpException)
+                catch (Exception httpException)
                 {
                     try
                     {
@@ -202,7 +202,6 @@ namespace Logistics
                     await Navigation.PushAsync(new Network(httpException.Message));
                     return;
                 }
-                lstView = JsonConvert.DeserializeObject<List<ViewManifestData>>(Pcontent4);
                 ViewManifests = new ObservableCollection<ViewManifestData>(lstView);
                 lstManifest.ItemsSource = ViewManifests;
                 await PopupNavigation.Instance.PopAsync();

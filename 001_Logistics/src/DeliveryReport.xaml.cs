@@ -75,7 +75,7 @@ namespace Logistics
                 {
                     data = await client.GetStringAsync(url + strdelivery + report);
                 }
-                catch (HttpRequestException ex)
+                catch (Exception ex)
                 {
                     // The pop is wrapped so a missing popup cannot stop the Network page from
                     // being shown.
@@ -119,7 +119,7 @@ namespace Logistics
                 {
                     data1 = await clientRTO.GetStringAsync(url + strrtoreport + rto);
                 }
-                catch (HttpRequestException ex)
+                catch (Exception ex)
                 {
                     try
                     {

@@ -75,6 +75,8 @@ namespace Logistics
                 try
                 {
                     HttpResponseMessage oHttpResponseMessage = await oHttpClient.PostAsync(url + sUrl, new StringContent(oJsonObject.ToString(), Encoding.UTF8, sContentType));
+                    // A refused upload fails like a lost connection.
+                    oHttpResponseMessage.EnsureSuccessStatusCode();
                     // The stored signature is fetched back rather than showing the local bitmap,
                     // so the parent page displays what the server kept under this awbno.
                     var images = await oHttpClient.GetStreamAsync(url + s1Url + @"?awbno=" + image.awbno);
@@ -88,9 +90,8 @@ namespace Logistics
                     // indicator throws.
                     try { await PopupNavigation.Instance.PopAsync(true); } catch (Exception ex) { }
                     await Navigation.PushAsync(new Network(he.Message));
+                    return;
                 }
-                // This also runs after the catch branch, so the indicator pop is attempted a
-                // second time there.
                 await PopupNavigation.Instance.PopAsync(true);
                 // The page is removed rather than popped, so back navigation returns to the
                 // parent, not to this pad.

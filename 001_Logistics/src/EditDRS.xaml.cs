@@ -110,9 +110,9 @@ namespace Logistics
         private async void BtnFind_Clicked(object sender, EventArgs e)//BtnFind
         {
             decimal weight = 0;
-            // Throws on empty or non-numeric text; the numeric keyboard limits input but does not
-            // guarantee a parseable value.
-            DRS = int.Parse(etrDrsNo.Text);
+            // Empty or non-numeric text searches sheet 0, which lists nothing; the numeric
+            // keyboard limits input but does not guarantee a parseable value.
+            int.TryParse(etrDrsNo.Text, out DRS);
             Connection = IsBlogReachableAndRunning();
             if (Connection)
             {
@@ -167,8 +167,9 @@ namespace Logistics
             {
                 #region CHECK ALREADY IN DRS ....
                 // Comparison is an exact, case-sensitive string match against the typed text, so
-                // leading or trailing spaces let a duplicate through to the service.
-                var awbno = ObjRunsheet.Where(a => a.AwbNo.ToString().Equals(etrAwbno.Text));
+                // leading or trailing spaces let a duplicate through to the service. Before any
+                // search there is nothing to compare, and the service refuses sheet 0.
+                var awbno = (ObjRunsheet ?? new ObservableCollection<RunsheetPackage>()).Where(a => a.AwbNo.ToString().Equals(etrAwbno.Text));
                 if (awbno.Count() > 0)
                 {
                     await DisplayAlert("Search", "This shipment already added bellow !", "ok");
@@ -246,6 +247,8 @@ namespace Logistics
             lstViewList.ItemsSource = new ObservableCollection<RunsheetPackage>();
             lblWeight.Text = "0";
             CountAwb.Text = "0";
+            // A cleared form has no sheet, so ADD cannot reach the last one found.
+            DRS = 0;
         }
 
         private void SbAwbNo_TextChanged(object sender, TextChangedEventArgs e)

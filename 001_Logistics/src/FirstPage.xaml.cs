@@ -22,6 +22,8 @@ namespace Logistics
 		ObservableCollection<BranchAddress> objAdd;
 		List<BranchAddress> lstBranch;
 		Model.Banner banners;
+		// Counts the appearances: the timers of an earlier one stop when the page appears again.
+		int shown = 0;
 		public FirstPage()
 		{
 			NavigationPage.SetHasNavigationBar(this, false);
@@ -70,12 +72,14 @@ namespace Logistics
 					image.Add(bnr2);
 					image.Add(bnr3);
 					int i = 0;
+					int run = ++shown;
 					MainCarouselView.ItemsSource = image;
-					// Each appearance of the page starts another timer that never stops (the
-					// callback always returns true), so returning to this page adds more timers
-					// stepping the same index.
+					// Each appearance of the page starts the timers again; those of an earlier
+					// appearance stop at their next turn, so only one set steps the lists.
 					Device.StartTimer(TimeSpan.FromSeconds(3), () =>
 					{
+						if (run != shown)
+							return false;
 						i++;
 						// Wraps after the last banner: with three banners the index goes 1, 2,
 						// then back to 0.
@@ -93,6 +97,8 @@ namespace Logistics
 					clBranch.ItemsSource = objAdd;
 					int j = 0;
 					Device.StartTimer(TimeSpan.FromSeconds(5), () => {
+						if (run != shown)
+							return false;
 						j++;
 						// If the address list comes back empty, Count is 0, so j is never reset
 						// and keeps growing past the list.

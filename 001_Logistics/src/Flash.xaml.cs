@@ -45,7 +45,17 @@ namespace Logistics
                 String data = Application.Current.Properties["CompanyURL"] as string;
 
                 
-                var ver = await client.GetStringAsync(data + "getVersion");
+                string ver;
+                try
+                {
+                    ver = await client.GetStringAsync(data + "getVersion");
+                }
+                catch (Exception ex)
+                {
+                    // The error page's Retry brings this page back, and the check runs again.
+                    await Navigation.PushAsync(new Network(ex.Message));
+                    return;
+                }
                 // The endpoint returns the version as a JSON string, so its quotes are stripped
                 // before an exact, case-sensitive comparison with the version passed to the
                 // constructor.

@@ -54,11 +54,20 @@ namespace Logistics
         {
             var code = Application.Current.Properties["CompanyCode"] as string;
             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Indicator(ind));
-            var response = await client.GetStringAsync(url + Uri.EscapeDataString(code ?? ""));
-            mast = JsonConvert.DeserializeObject<PermissionMast>(response);
-            var uri = Uri.EscapeDataString(Origin ?? "") + "&User=" + Uri.EscapeDataString(username ?? "");
-            var res = await client.GetStringAsync(url1 + urlPermit + uri);
-            user = JsonConvert.DeserializeObject<UserPermission>(res);
+            try
+            {
+                var response = await client.GetStringAsync(url + Uri.EscapeDataString(code ?? ""));
+                mast = JsonConvert.DeserializeObject<PermissionMast>(response);
+                var uri = Uri.EscapeDataString(Origin ?? "") + "&User=" + Uri.EscapeDataString(username ?? "");
+                var res = await client.GetStringAsync(url1 + urlPermit + uri);
+                user = JsonConvert.DeserializeObject<UserPermission>(res);
+            }
+            catch (Exception ex)
+            {
+                await PopupNavigation.Instance.PopAsync(true);
+                await Navigation.PushAsync(new Network(ex.Message));
+                return;
+            }
             etrAwbNo.Text = "";
             if (mast.PODUpdate.Equals(1))
             {

@@ -76,8 +76,10 @@ namespace Logistics
                 try
                 {
                     shipmentInscan = await client.GetStringAsync(url + InscanAwb + Origin);
+                    // A malformed body fails like a lost connection; a null one lists nothing.
+                    lstAwb = JsonConvert.DeserializeObject<List<InscanAwb>>(shipmentInscan) ?? new List<InscanAwb>();
                 }
-                catch (System.Net.Http.HttpRequestException ex)
+                catch (Exception ex)
                 {
                     // Pop is wrapped because a failing pop must not stop the error page from
                     // opening; the early return then skips both lists.
@@ -94,10 +96,6 @@ namespace Logistics
                     return;
 
                 }
-                // A JSON body of "null" gives a null list, and the ObservableCollection
-                // constructor below would throw on it.
-                lstAwb = JsonConvert.DeserializeObject<List<InscanAwb>>(shipmentInscan);
-
                 inscanAwbs = new ObservableCollection<Model.InscanAwb>(lstAwb);
                 lstShipment.ItemsSource = inscanAwbs;
                 CountAwb.Text = " Total Count = " + inscanAwbs.Count;
@@ -108,8 +106,9 @@ namespace Logistics
                 try
                 {
                     inscan2 = await client1.GetStringAsync(url + InscanManifest + Origin);
+                    lstinscan = JsonConvert.DeserializeObject<List<Model.InscanManifest>>(inscan2) ?? new List<Model.InscanManifest>();
                 }
-                catch (System.Net.Http.HttpRequestException ex)
+                catch (Exception ex)
                 {
                     try
                     {
@@ -124,7 +123,6 @@ namespace Logistics
                     return;
 
                 }
-                lstinscan = JsonConvert.DeserializeObject<List<Model.InscanManifest>>(inscan2);
 
                 inscanManifests = new ObservableCollection<Model.InscanManifest>(lstinscan);
                 lstManifest.ItemsSource = inscanManifests;
@@ -157,8 +155,9 @@ namespace Logistics
                 try
                 {
                     inscan2 = await client1.GetStringAsync(url + InscanManifest + Origin);
+                    lstinscan = JsonConvert.DeserializeObject<List<Model.InscanManifest>>(inscan2) ?? new List<Model.InscanManifest>();
                 }
-                catch (System.Net.Http.HttpRequestException ex)
+                catch (Exception ex)
                 {
                     try
                     {
@@ -174,7 +173,6 @@ namespace Logistics
 
                 }
                    
-                lstinscan = JsonConvert.DeserializeObject<List<Model.InscanManifest>>(inscan2);
 
                 inscanManifests = new ObservableCollection<Model.InscanManifest>(lstinscan);
                 lstManifest.ItemsSource = inscanManifests;

@@ -91,8 +91,8 @@ namespace Logistics
                     }
                     catch (Exception) { }
                     await Navigation.PushAsync(new Network(ex.Message));
+                    return;
                 }
-                    // Runs after a caught HttpRequestException too, when _result is still empty.
                     await DisplayAlert("Confirmation", _result.ToString(), "Close");
                     await PopupNavigation.Instance.PopAsync(true);
             }

@@ -4,6 +4,7 @@ using Plugin.Connectivity;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -14,7 +15,7 @@ namespace Logistics
     public partial class Login : ContentPage
     {
         private string url, ind = "Login Verifying....";
-        private const string urllogin = "Login?Username=";
+        private const string urllogin = "Login";
         private GetOrigin login;
         bool Connection = false;
         private readonly HttpClient client = new HttpClient();
@@ -56,7 +57,8 @@ namespace Logistics
                         string result = "";
                         try
                         {
-                            result = await client.GetStringAsync(url + urllogin + Uri.EscapeDataString(etrUsername.Text) + "&password=" + Uri.EscapeDataString(etrPassword.Text) ?? "");
+                            // The credentials go in the body of a POST, never in the URL.
+                            result = await (await client.PostAsync(url + urllogin, new FormUrlEncodedContent(new Dictionary<string, string> { { "Username", etrUsername.Text }, { "password", etrPassword.Text } }))).EnsureSuccessStatusCode().Content.ReadAsStringAsync();
                         }
                        catch (HttpRequestException ex)
                         {

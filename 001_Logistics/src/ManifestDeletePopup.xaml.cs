@@ -62,11 +62,11 @@ namespace Logistics
                     string revert = "";
                     try
                     {
-                        // Only HttpRequestException is caught here. A timeout raises a different
-                        // exception type and is not handled by this block.
+                        // A timeout raises a different exception type than a lost connection;
+                        // both lead to the Network page.
                         revert = await client.GetStringAsync(url + strManifestDelete + strdelete);
                     }
-                    catch (HttpRequestException httpEx)
+                    catch (Exception httpEx)
                     {
                         await Navigation.PushAsync(new Network(httpEx.Message));
                         return;
@@ -121,7 +121,7 @@ namespace Logistics
                     {
                         revert = await client.GetStringAsync(url + strDRSDelete + strdelete);
                     }
-                    catch (HttpRequestException httpEx)
+                    catch (Exception httpEx)
                     {
                         await Navigation.PushAsync(new Network(httpEx.Message));
                         return;

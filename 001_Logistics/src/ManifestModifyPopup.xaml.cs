@@ -91,6 +91,7 @@ namespace Logistics
                         {
                         }
                         await Navigation.PushAsync(new Network(exception.Message));
+                        return;
                     }
                     response = JsonConvert.DeserializeObject<GManifest>(str);
                     await PopupNavigation.Instance.PopAsync(true);

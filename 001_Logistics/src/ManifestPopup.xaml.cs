@@ -195,17 +195,15 @@ namespace Logistics
                     strAwblst = strAwblst.Substring(0, strAwblst.Length - 1);
                     // Picks are "CODE-Name": the part before the first '-' is sent as the code
                     // and, for the branch, the part after it as the name. Free text with no '-'
-                    // makes Split('-')[1] throw. Values are joined into the query string without
-                    // escaping.
+                    // makes Split('-')[1] throw. The typed vehicle number, vendor waybill and
+                    // remark are escaped.
                     var Create = Origin + "&OriginName="+OriginName+"&ToBranch=" + etrdest.Text.ToString().Split('-')[0]+ "&TobranchName=" + etrdest.Text.ToString().Split('-')[1] + "&Mode=" + etrMode.Text.Split('-')[0] +
-                                    "&VehicleType=" + etrVehicleType.Text + "&VehicleNo=" + etrVehicleNo.Text + "&VendorCode=" + etrVendor.Text.Split('-')[0] + "&VendorAwbNo=" + etrVendorAwbNo.Text + "&Remark=" + etrRemark.Text +
+                                    "&VehicleType=" + etrVehicleType.Text + "&VehicleNo=" + System.Uri.EscapeDataString(etrVehicleNo.Text) + "&VendorCode=" + etrVendor.Text.Split('-')[0] + "&VendorAwbNo=" + System.Uri.EscapeDataString(etrVendorAwbNo.Text ?? "") + "&Remark=" + System.Uri.EscapeDataString(etrRemark.Text ?? "") +
                                     "&UserName="+UserName+"&AWBLIST=" + strAwblst + "";
                     string Generate = "";
                     try
                     {
-                        // On a failed request Generate stays "", so deserializing it below gives
-                        // null and response.HasError throws into the outer catch after the error
-                        // page has been pushed.
+                        // On a failed request this popup is closed and the error page opens.
                         Generate = await client.GetStringAsync(url + strmanifest + Create);
                     }
                     catch (HttpRequestException ex)
@@ -219,7 +217,7 @@ namespace Logistics
 
                         }
                         await Navigation.PushAsync(new Network(ex.Message));
-
+                        return;
                     }
 
                     response = JsonConvert.DeserializeObject<GManifest>(Generate);
@@ -310,7 +308,7 @@ namespace Logistics
             }
             // Runs on every path that leaves the try, closing this popup after success, error or
             // offline alert. The early return on a server error skips it, so the popup stays open
-            // for another try.
+            // for another try; a failed request has closed it already.
             await PopupNavigation.Instance.PopAsync(true);
         }
         private void BtnCancel_Clicked(object sender, EventArgs e)
@@ -321,6 +319,10 @@ namespace Logistics
 
         private void EtrVendor_TextChanged(object sender, AutoSuggestBoxTextChangedEventArgs e)
         {
+            // The lists stay null until OnAppearing has loaded them; typing before that does
+            // nothing.
+            if (Objvendor == null)
+                return;
             string vendor = etrVendor.Text;
             // Vendor suggestions match from the start of the name after the first '-', while mode
             // and branch below match anywhere in it. An entry with no '-' throws here.
@@ -330,8 +332,8 @@ namespace Logistics
 
         private void EtrMode_TextChanged(object sender, AutoSuggestBoxTextChangedEventArgs e)
         {
-            // prod is null until OnAppearing has loaded it, and this filter throws if text changes
-            // before then.
+            if (prod == null)
+                return;
             etrMode.ItemsSource = prod.Where(a => a.Getproduct.Split('-')[1].ToLower().Contains(etrMode.Text.ToLower())).Select(b => b.Getproduct).ToList();
         }
 
@@ -339,6 +341,8 @@ namespace Logistics
         {
             // Same "CODE-Name" rule as the mode filter: only the name part is searched,
             // case-insensitively.
+            if (Objbranch == null)
+                return;
             etrdest.ItemsSource = Objbranch.Where(a => a.Location.Split('-')[1].ToLower().Contains(etrdest.Text.ToLower())).Select(b => b.Location).ToList();
         }
     }

@@ -65,9 +65,9 @@ namespace Logistics
             {
 
                 decimal weight = 0;
-                // Int32.Parse throws on empty or non-numeric text; the numeric keyboard limits
-                // what can be typed but does not guarantee a value.
-                Manifest = Int32.Parse(etrManifestNo.Text);
+                // Empty or non-numeric text searches manifest 0, which lists nothing; the numeric
+                // keyboard limits what can be typed but does not guarantee a value.
+                Int32.TryParse(etrManifestNo.Text, out Manifest);
                 await Navigation.PushPopupAsync(new Indicator(ind));
                 string strpluse = Manifest + "&Location=" + Origin;
                 var content = "";                
@@ -117,8 +117,9 @@ namespace Logistics
             {
                 // Compares the entry text to each loaded AwbNo as strings, so the match must be
                 // exact; a shipment already in the loaded list is rejected before any request is
-                // sent.
-                var awbno = pendingManifests.Where(a => a.AwbNo.ToString().Equals(etrAwbno.Text));
+                // sent. Before any FIND there is nothing to compare, and the service refuses
+                // manifest 0.
+                var awbno = (pendingManifests ?? new ObservableCollection<PendingManifestData>()).Where(a => a.AwbNo.ToString().Equals(etrAwbno.Text));
                 if (awbno.Any())
                 {
                     await DisplayAlert("Search", "This shipment already added bellow !", "ok");
@@ -196,6 +197,8 @@ namespace Logistics
             lstViewList.ItemsSource = new ObservableCollection<PendingManifestData>();
             lblWeight.Text = "0";
             CountAwb.Text = "0";
+            // A cleared form has no manifest, so ADD cannot reach the last one found.
+            Manifest = 0;
         }
 
         void SbAwbNo_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)

@@ -17,8 +17,8 @@ namespace Logistics
         }
         protected override void OnAppearing()
         {
-            // An empty rate is shown as "0".
-            this.etrGST.Text = pdata.GST.Equals("")?"0": pdata.GST;
+            // An empty or missing rate is shown as "0".
+            this.etrGST.Text = string.IsNullOrEmpty(pdata.GST)?"0": pdata.GST;
         }
         void EtrAmt_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
         {
@@ -31,8 +31,9 @@ namespace Logistics
                     decimal GSTAmount = 0;
                     decimal amt = decimal.Parse(this.etrAmt.Text);
                     // The rate comes from pdata.GST rather than etrGST, because etrGST is
-                    // overwritten below with the tax amount instead of the rate.
-                    decimal gst = decimal.Parse(pdata.GST);
+                    // overwritten below with the tax amount instead of the rate. An empty rate
+                    // counts as 0, as it is shown.
+                    decimal gst = decimal.Parse(string.IsNullOrEmpty(pdata.GST) ? "0" : pdata.GST);
 
                     if (gst == 0M)
                     {

@@ -89,6 +89,7 @@ namespace Logistics
 							await this.DisplayAlert("LoginError", ex.Message, "OK");
 						}
 						await Navigation.PushAsync(new Network(he.Message));
+						return;
 					}
 					track = JsonConvert.DeserializeObject<TrackResult>(content);
 
@@ -231,6 +232,7 @@ namespace Logistics
 
 						}
 						await Navigation.PushAsync(new Network(he.Message));
+						return;
 					}
 
 
@@ -255,6 +257,8 @@ namespace Logistics
 						try
 						{
 							var oTaskPostAsync = await oHttpClient.PostAsync(url + sUrl, new StringContent(jAwb.ToString(), Encoding.UTF8, sContentType));
+							// A refused image fails like a lost connection.
+							oTaskPostAsync.EnsureSuccessStatusCode();
 						}
 						catch (HttpRequestException he)
 						{
@@ -267,6 +271,7 @@ namespace Logistics
 
 							}
 							await Navigation.PushAsync(new Network(he.Message));
+							return;
 						}
 					}
 

@@ -73,8 +73,17 @@ namespace Logistics
                 // The loading popup is pushed before any request and popped on both the success
                 // and the HTTP failure paths.
                 await Navigation.PushPopupAsync(new Indicator(ind), true);
-                var contnt = await client.GetStringAsync(QualevioUrl + code);
-                mast = JsonConvert.DeserializeObject<PermissionMast>(contnt);
+                try
+                {
+                    var contnt = await client.GetStringAsync(QualevioUrl + code);
+                    mast = JsonConvert.DeserializeObject<PermissionMast>(contnt);
+                }
+                catch (Exception ex)
+                {
+                    await PopupNavigation.Instance.PopAsync(true);
+                    await Navigation.PushAsync(new Network(ex.Message));
+                    return;
+                }
                 var BookToPod = mast.BookingToPod;
                 var ManToPod = mast.ManifestToPod;
                 var InToPod = mast.InscanToPod;
@@ -188,6 +197,9 @@ namespace Logistics
         }
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
+            // posts stays null until OnAppearing has loaded it; typing before that does nothing.
+            if (posts == null)
+                return;
             string keyword = sbAwbNo.Text;
             // Filters the full list loaded in OnAppearing, not the shown subset, so deleting
             // characters widens the results again; matching is a case-sensitive substring test.

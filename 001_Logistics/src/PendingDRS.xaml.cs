@@ -70,7 +70,7 @@ namespace Logistics
                     // origin code, joined with no separator.
                     json = await client.GetStringAsync(url + pending + Origin);
                 }
-                catch (HttpRequestException httpRequestException)
+                catch (Exception httpRequestException)
                 {
                     // The loading popup is closed before showing the network page.
                     try
@@ -114,11 +114,17 @@ namespace Logistics
         }
         void SbAwbNo_TextChanged(System.Object sender, Xamarin.Forms.TextChangedEventArgs e)
         {
+            if (pendingDrs == null)
+                return;
             var awbno = sbAwbNo.Text;
             // The filter always runs over the full pendingDrs list, not the filtered one, so
             // clearing the search text restores every row. Contains is case-sensitive and matches
-            // anywhere in the waybill number: "123" matches both "A1234" and "9123".
+            // anywhere in the waybill number: "123" matches both "A1234" and "9123". The rows are
+            // built anew, so those already selected are coloured again.
             lstViewList.ItemsSource = pendingDrs.Where(pendingDrs => pendingDrs.AwbNo.Contains(awbno));
+            foreach (ViewCell cell in ((ITemplatedItemsView<Cell>)lstViewList).TemplatedItems)
+                if (selectedlist.Contains(((RunsheetPackage)cell.BindingContext).AwbNo))
+                    ((Frame)((ScrollView)cell.View).Content).BackgroundColor = Color.FromHex("#FABDA6");
         }
         void TapGestureRecognizer_Tapped(object sender, System.EventArgs e)
         {

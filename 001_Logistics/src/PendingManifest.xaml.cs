@@ -64,7 +64,7 @@ namespace Logistics
                 {
                     response = await client.GetStringAsync(url + pending + Origin);
                 }
-                catch (HttpRequestException exception)
+                catch (Exception exception)
                 {
                     try
                     {
@@ -100,11 +100,17 @@ namespace Logistics
         }
         private void SbAwbNo_TextChanged(object sender, TextChangedEventArgs e)
         {
+            // Typing before the list has loaded (or after a failed load) does nothing.
+            if (pendingManifests == null)
+                return;
             var awbno = sbAwbNo.Text;
             // Filters by a case-sensitive substring of AwbNo over the full list loaded in
-            // OnAppearing; an empty search text matches every shipment. Tapping before the load
-            // finishes leaves pendingManifests null here.
+            // OnAppearing; an empty search text matches every shipment. The rows are built anew,
+            // so those already selected are coloured again.
             lstViewList.ItemsSource = pendingManifests.Where(pendingManifests => pendingManifests.AwbNo.Contains(awbno));
+            foreach (ViewCell cell in ((ITemplatedItemsView<Cell>)lstViewList).TemplatedItems)
+                if (selectedlist.Contains(((PendingManifestData)cell.BindingContext).AwbNo))
+                    ((Frame)((ScrollView)cell.View).Content).BackgroundColor = Color.FromHex("#FABDA6");
         }
         private void CopyManifest_Tapped(object sender, EventArgs e)
         {

@@ -39,10 +39,10 @@ namespace Logistics
             return true;
         }
         /// <summary>
-        /// Each time the page shows, it fetches the image address again with a blocking request on
-        /// the UI thread.
+        /// Each time the page shows, it fetches the image address again; a failed request opens
+        /// the error page.
         /// </summary>
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             Connection = IsBlogReachableAndRunning();
             if (!Connection)
@@ -54,15 +54,23 @@ namespace Logistics
             // Expects CompanyURL to already be in app properties and to end with a slash, since
             // the endpoint name is joined directly onto it.
             url = Application.Current.Properties["CompanyURL"] as string;
-            System.Net.HttpWebRequest httpWebRequest = (HttpWebRequest)HttpWebRequest.Create(url + "GetPodImages?awbno=" + awbno);
-            httpWebRequest.Method = "GET";
-            HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
             string result;
-            using (var reader = new StreamReader(httpWebResponse.GetResponseStream()))
+            try
             {
-                // Carets are removed from the body, and the remaining text is used as the image
-                // address.
-                result = reader.ReadToEnd().Replace("^", "");
+                System.Net.HttpWebRequest httpWebRequest = (HttpWebRequest)HttpWebRequest.Create(url + "GetPodImages?awbno=" + awbno);
+                httpWebRequest.Method = "GET";
+                HttpWebResponse httpWebResponse = (HttpWebResponse)await httpWebRequest.GetResponseAsync();
+                using (var reader = new StreamReader(httpWebResponse.GetResponseStream()))
+                {
+                    // Carets are removed from the body, and the remaining text is used as the image
+                    // address.
+                    result = reader.ReadToEnd().Replace("^", "");
+                }
+            }
+            catch (Exception ex)
+            {
+                await Navigation.PushAsync(new Network(ex.Message));
+                return;
             }
             if (string.IsNullOrEmpty(result))
             {

@@ -103,6 +103,7 @@ namespace Logistics
                         }
 
                         await Navigation.PushAsync(new Network(ex.Message));
+                        return;
                     }
                     re = JsonConvert.DeserializeObject<List<Model.ReasonMast>>(res);
 
@@ -112,7 +113,17 @@ namespace Logistics
                   // matches its position in reso.
                   pReason.ItemsSource = reso.Select(a => a.Reason).ToList();
 
-                    string content = await client.GetStringAsync(url + trackUrl + _awb.AWBNumber);
+                    string content;
+                    try
+                    {
+                        content = await client.GetStringAsync(url + trackUrl + _awb.AWBNumber);
+                    }
+                    catch (Exception ex)
+                    {
+                        await PopupNavigation.Instance.PopAsync();
+                        await Navigation.PushAsync(new Network(ex.Message));
+                        return;
+                    }
 
                     track = JsonConvert.DeserializeObject<Model.TrackResult>(content);
 
@@ -135,9 +146,10 @@ namespace Logistics
             {
                 await DisplayAlert("Oops !", "Please Check Your Internet Connection", "Retry");
             }
-            // Cleared on every pass, even when offline, so later appearances do not reload. This
-            // includes coming back from the camera or a popup, which would otherwise overwrite the
-            // picked reason and details.
+            // Cleared on every pass, even when offline, so later appearances do not reload; a
+            // failed request returns before this, so the page loads again when it reappears.
+            // This includes coming back from the camera or a popup, which would otherwise
+            // overwrite the picked reason and details.
             first = false;
         }
          public bool IsBlogReachableAndRunning()
@@ -198,6 +210,7 @@ namespace Logistics
                         }
 
                         await Navigation.PushAsync(new Network(ex.Message));
+                        return;
                     }
 
                     // The proof is a separate JSON POST to PostRTO, made after the status update
@@ -227,9 +240,9 @@ namespace Logistics
 
                         try
                         {
-                            // The response is not read. Any reply that does not throw counts as
-                            // success.
+                            // Only the status is read: a refused photo fails like a lost connection.
                             var oTaskPostAsync = await oHttpClient.PostAsync(url + sUrl, new StringContent(oJsonObject.ToString(), Encoding.UTF8, sContentType));
+                            oTaskPostAsync.EnsureSuccessStatusCode();
                         }
                         catch (HttpRequestException ex)
                         {
@@ -243,6 +256,7 @@ namespace Logistics
                             }
 
                             await Navigation.PushAsync(new Network(ex.Message));
+                            return;
                         }
                     }
 

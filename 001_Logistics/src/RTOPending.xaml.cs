@@ -44,8 +44,19 @@ namespace Logistics
             string user = Application.Current.Properties["lbluser"] as string;
             string code = Application.Current.Properties["CompanyCode"] as string;
             await Navigation.PushPopupAsync(new Indicator(ind), true);
-            var per = await _client.GetStringAsync(QualevioUrl + Uri.EscapeDataString(code ?? ""));
-            mast = JsonConvert.DeserializeObject<PermissionMast>(per);
+            // The connectivity check above only warns; offline, this request fails and the
+            // error page opens.
+            try
+            {
+                var per = await _client.GetStringAsync(QualevioUrl + Uri.EscapeDataString(code ?? ""));
+                mast = JsonConvert.DeserializeObject<PermissionMast>(per);
+            }
+            catch (Exception ex)
+            {
+                await PopupNavigation.Instance.PopAsync(true);
+                await Navigation.PushAsync(new Network(ex.Message));
+                return;
+            }
             var BookingToPod = mast.BookingToPod;
             var ManifestToPod = mast.ManifestToPod;
             var InscanToPod = mast.InscanToPod;

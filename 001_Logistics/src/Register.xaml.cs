@@ -50,7 +50,7 @@ namespace Logistics
                         {
                             UrlResult = await client.GetStringAsync(url + Code);
                         }
-                        catch (HttpRequestException ex)
+                        catch (Exception ex)
                         {
                             try
                             {

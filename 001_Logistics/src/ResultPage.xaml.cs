@@ -79,25 +79,25 @@ namespace Logistics
                 // Strips the trailing comma left by the loop, e.g. "A1,B2," becomes "A1,B2". An
                 // empty AwbList leaves an empty string here, and Substring(0, -1) throws.
                 strAwblst = strAwblst.Substring(0,strAwblst.Length-1);
-                // Values are joined into the query unencoded, so a name or remark holding '&', '='
-                // or '#' changes the parameters the server receives.
-                string Create = Origin + "&OriginName=" + OriginName + "&UserName=" + user + "&Vehicle=" + Vehicle +
-                    "&Boy=" + BoyName + "&Mobile=" + Mobile + "&Remark=" + Area + "&AWBNO=" + strAwblst;
+                // The typed vehicle, name and remark are escaped, so a '&', '=' or '#' in them
+                // reaches the server as typed.
+                string Create = Origin + "&OriginName=" + OriginName + "&UserName=" + user + "&Vehicle=" + Uri.EscapeDataString(Vehicle ?? "") +
+                    "&Boy=" + Uri.EscapeDataString(BoyName ?? "") + "&Mobile=" + Mobile + "&Remark=" + Uri.EscapeDataString(Area ?? "") + "&AWBNO=" + strAwblst;
                 string Generate = "";
                 try
                 {
-                    // Only HttpRequestException sends the user to the Network page; a timeout or a
-                    // non-JSON body is not handled here and escapes this async void method.
+                    // A lost connection, a timeout or a non-JSON body sends the user to the
+                    // Network page.
                     Generate = await client.GetStringAsync(url + strdrs + Create);
+                    response = JsonConvert.DeserializeObject<GManifest>(Generate);
                 }
-                catch (HttpRequestException ex)
+                catch (Exception ex)
                 {
                     await Navigation.PushAsync(new Network(ex.Message));
                     return;
                 }
                 // If the body deserializes to null, response becomes null and the next line throws
                 // before any result is shown.
-                response = JsonConvert.DeserializeObject<GManifest>(Generate);
                 Error = response.HasError;
                 DrsNo = response.ManifestNo;
                 Message = response.Message;

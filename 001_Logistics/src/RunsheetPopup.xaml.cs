@@ -84,8 +84,9 @@ namespace Logistics
                     // Origin is appended unencoded, so the query is e.g. url + "employee?Origin="
                     // + the stored origin text.
                     Pcontent = await client.GetStringAsync(url + UrlEmployee + Origin);
+                    lstEmp = Newtonsoft.Json.JsonConvert.DeserializeObject<List<DeliveryBoy>>(Pcontent);
                 }
-                catch (HttpRequestException ex)
+                catch (System.Exception ex)
                 {
                     try
                     {
@@ -100,15 +101,13 @@ namespace Logistics
                     await Navigation.PushAsync(new Network(ex.Message));
                 }
 
-                // If the request failed, Pcontent is still "", which deserializes to null, so the
-                // list falls back to empty and the box shows no suggestions.
-                lstEmp = Newtonsoft.Json.JsonConvert.DeserializeObject<List<DeliveryBoy>>(Pcontent) ?? new List<DeliveryBoy>();
-
-                Objemp = new ObservableCollection<DeliveryBoy>(lstEmp);
+                // A null reply lists nothing; if the request failed or its body was no JSON list,
+                // the list falls back to empty and the box shows no suggestions.
+                Objemp = new ObservableCollection<DeliveryBoy>(lstEmp ?? new List<DeliveryBoy>());
 
                 etrDeliveryBoy.ItemsSource = Objemp.Select(a => a.Name).ToList();
                 // This pops the indicator pushed above; on the failure path it was already popped,
-                // so this pops the next popup on the stack.
+                // so this closes this popup and leaves the Network page in view.
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
 
                 #endregion

@@ -62,19 +62,28 @@ namespace Logistics
 
                 imgCompany.Source = Application.Current.Properties["CompanyURL"] + "Getlogo";
                 url = Application.Current.Properties["CompanyURL"] as string;
-                // The loading popup is closed only on success; if the request or parsing throws,
-                // it stays on screen.
+                // If the request or parsing throws, the loading popup is closed and the error
+                // page opens.
                 await Navigation.PushPopupAsync(new Indicator(ind), true);
-                var content =  await _client.GetStringAsync(url + Url + awbno);
-                // A null response body gives a null track, and the label assignments below then
-                // throw.
-                track = JsonConvert.DeserializeObject<TrackResult>(content);
+                try
+                {
+                    var content =  await _client.GetStringAsync(url + Url + awbno);
+                    // A null response body gives a null track, and the label assignments below then
+                    // throw.
+                    track = JsonConvert.DeserializeObject<TrackResult>(content);
 
-                lblRefNo.Text = track.ForwardNo;
-                lblStatus.Text = track.Status;
-                lblreciever.Text = track.ReceiverName;
-                lblDest.Text = track.Destination;
-                lstTrack.ItemsSource = track.PODDetails;
+                    lblRefNo.Text = track.ForwardNo;
+                    lblStatus.Text = track.Status;
+                    lblreciever.Text = track.ReceiverName;
+                    lblDest.Text = track.Destination;
+                    lstTrack.ItemsSource = track.PODDetails;
+                }
+                catch (Exception ex)
+                {
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
+                    await Navigation.PushAsync(new Network(ex.Message));
+                    return;
+                }
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
             }
             else

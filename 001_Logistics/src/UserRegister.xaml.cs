@@ -172,7 +172,7 @@ namespace Logistics
 
         private async void BtnRegister_Clicked(object sender, EventArgs e)
         {
-            var str = Objloc.Where(a => a.Location_Code.Equals(cmbBranch.SelectedItem.ToString().Split('-')[0].ToUpper()));
+            var str = Objloc?.Where(a => a.Location_Code.Equals(cmbBranch.SelectedItem.ToString().Split('-')[0].ToUpper()));
 
             try
             {
@@ -182,17 +182,17 @@ namespace Logistics
                     cmbBranch.Focus();
                 }
 
-                else if (cmbBranch.Text.Length < 1)
+                else if (string.IsNullOrEmpty(cmbBranch.Text) || cmbBranch.SelectedItem == null)
                 {
                     await DisplayAlert("Error", "Required Branch", "ok");
                     cmbBranch.Focus();
                 }
-                else if (etrPhone.Text.Length < 1 || !etrPhone.Text.Length.Equals(10))
+                else if (string.IsNullOrEmpty(etrPhone.Text) || !etrPhone.Text.Length.Equals(10))
                 {
                     await DisplayAlert("Error", "Required Valid Mobile Number", "ok");
                     etrPhone.Focus();
                 }
-                else if (etrPassword.Text.Length < 1 || etrConfirm.Text.Length < 1)
+                else if (string.IsNullOrEmpty(etrPassword.Text) || string.IsNullOrEmpty(etrConfirm.Text))
                 {
                     await DisplayAlert("Error", "Required Password", "ok");
                     etrPassword.Focus();
@@ -258,6 +258,9 @@ namespace Logistics
 
         private void CmbBranch_TextChanged(object sender, TextChangedEventArgs e)
         {
+            // The branch list stays null if it failed to load; typing then offers nothing.
+            if (Objloc == null)
+                return;
             cmbBranch.ItemsSource = Objloc.Where(a => a.Data.Split('-')[1].ToLower().StartsWith(cmbBranch.Text.ToLower())).Select(a => a.Data).ToList();
         }
 

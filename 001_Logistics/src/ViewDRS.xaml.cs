@@ -79,8 +79,10 @@ namespace Logistics
                 try
                 {
                     getdata = await client.GetStringAsync(url + View + Origin + date);
+                    // A malformed body fails like a lost connection; a null one lists nothing.
+                    lstView = JsonConvert.DeserializeObject<List<RunsheetPackage>>(getdata) ?? new List<RunsheetPackage>();
                 }
-                catch (HttpRequestException ex)
+                catch (Exception ex)
                 {
                     try
                     {
@@ -93,9 +95,6 @@ namespace Logistics
                     return;
                 }
                 
-                // Only HttpRequestException is caught above, so a malformed response body throws
-                // here with the popup still showing.
-                lstView = JsonConvert.DeserializeObject<List<RunsheetPackage>>(getdata);
                 // The filter in SbViewDRS_TextChanged reads this collection, so it must be set
                 // before the user can type.
                 ViewDrs = new ObservableCollection<RunsheetPackage>(lstView);
@@ -140,6 +139,9 @@ namespace Logistics
 
         private void SbViewDRS_TextChanged(object sender, TextChangedEventArgs e)
         {
+            if (ViewDrs == null)
+                return;
+
             var runshit = sbViewDRS.Text;
             // This replaces the item source with a filtered view of the loaded list; an empty
             // search text matches every row.

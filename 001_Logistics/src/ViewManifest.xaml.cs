@@ -70,8 +70,10 @@ namespace Logistics
                 try
                 {
                     data = await client.GetStringAsync(url + View + Origin + date);
+                    // A malformed body fails like a lost connection; a null one lists nothing.
+                    lstView = JsonConvert.DeserializeObject<List<ViewManifestData>>(data) ?? new List<ViewManifestData>();
                 }
-                catch (HttpRequestException h1)
+                catch (Exception h1)
                 {
                     try
                     {
@@ -88,10 +90,6 @@ namespace Logistics
                     await Navigation.PushAsync(new Network(h1.Message));
                     return;
                 }
-
-                // If the service returns "null", lstView is null and the ObservableCollection
-                // constructor below throws before the indicator is closed.
-                lstView = JsonConvert.DeserializeObject<List<ViewManifestData>>(data);
 
                 // Search results are filtered from this collection, so it must be set before
                 // SbViewManifest_TextChanged can filter anything.

@@ -27,7 +27,8 @@ namespace Plugin.Connectivity
             public bool IsConnected => NetworkInterface.GetIsNetworkAvailable();
         }
 
-        public static Abstractions.IConnectivity Current { get; } = new MachineConnectivity();
+        /// <summary>This machine's network state; a test may put the phone out of coverage.</summary>
+        public static Abstractions.IConnectivity Current { get; set; } = new MachineConnectivity();
     }
 }
 

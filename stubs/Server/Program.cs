@@ -6,6 +6,7 @@ using System.Text;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using System.Text.Json;
+using Microsoft.AspNetCore.WebUtilities;
 
 namespace Server
 {
@@ -29,7 +30,7 @@ namespace Server
             app.Run(async context =>
             {
                 var name = context.Request.Path.Value?.Split('/').LastOrDefault() ?? "";
-                var request = new Request(context.Request.Query, await new StreamReader(context.Request.Body).ReadToEndAsync());
+                var request = new Request(context.Request.Query, await new StreamReader(context.Request.Body).ReadToEndAsync(), context.Request.HasFormContentType);
                 Reply reply;
                 lock (store)
                     reply = api.Handle(name, request);
@@ -41,14 +42,17 @@ namespace Server
         }
     }
 
-    /// <summary>One request's query and body, read case-insensitively by name.</summary>
+    /// <summary>One request's query and body (with a form's fields), read case-insensitively by name.</summary>
     public class Request
     {
         readonly Dictionary<string, string> query;
 
-        public Request(IQueryCollection query, string body)
+        public Request(IQueryCollection query, string body, bool form = false)
         {
             this.query = query.ToDictionary(q => q.Key, q => q.Value.ToString(), StringComparer.OrdinalIgnoreCase);
+            if (form)
+                foreach (var field in QueryHelpers.ParseQuery(body))
+                    this.query[field.Key] = field.Value.ToString();
             Body = body;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -7,6 +8,8 @@ using Host;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
@@ -20,7 +23,10 @@ namespace Logistics.Tests
     /// </summary>
     public sealed class TestApp : IDisposable
     {
+        static readonly Plugin.Connectivity.Abstractions.IConnectivity machine = Plugin.Connectivity.CrossConnectivity.Current;
         readonly WebApplication server;
+        readonly WebProxy proxy;
+        WebApplication failing;
 
         public Phone Phone => Phone.Current;
         public Server.Store Store => server.Services.GetRequiredService<Server.Store>();
@@ -39,9 +45,8 @@ namespace Logistics.Tests
             server = Server.Program.Create(serverArgs);
             server.Urls.Add("http://127.0.0.1:0");
             server.StartAsync().GetAwaiter().GetResult();
-            Url = server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/') + "/";
-            HttpClient.DefaultProxy = new WebProxy(Url);
-            WebRequest.DefaultWebProxy = new WebProxy(Url);
+            Url = Address(server);
+            HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = proxy = new WebProxy(Url);
             Android.OS.Process.Kill = pid => Kills++;
             Phone.Crashes.Clear();
             Launch();
@@ -121,8 +126,51 @@ namespace Logistics.Tests
 
         public T Page<T>() where T : Xamarin.Forms.Page => Assert.IsType<T>(Phone.CurrentPage);
 
+        static string Address(WebApplication web) => web.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/') + "/";
+
+        /// <summary>The phone goes out of coverage (false) or back in (true).</summary>
+        public void Connected(bool connected) => Plugin.Connectivity.CrossConnectivity.Current = connected ? machine : new NoNetwork();
+
+        class NoNetwork : Plugin.Connectivity.Abstractions.IConnectivity
+        {
+            public bool IsConnected => false;
+        }
+
+        /// <summary>From now on no request reaches the backend: each connection is refused.</summary>
+        public void Unreachable()
+        {
+            var closed = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            proxy.Address = new Uri("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
+            closed.Stop();
+        }
+
+        /// <summary>From now on a failing backend answers every request with this status and body; the requests it saw.</summary>
+        public List<string> Answering(int status, string body)
+        {
+            var seen = new List<string>();
+            failing?.StopAsync().GetAwaiter().GetResult();
+            failing = WebApplication.Create();
+            failing.Urls.Add("http://127.0.0.1:0");
+            failing.Run(async context =>
+            {
+                lock (seen)
+                    seen.Add(context.Request.Method + " " + context.Request.GetDisplayUrl());
+                context.Response.StatusCode = status;
+                await context.Response.WriteAsync(body);
+            });
+            failing.StartAsync().GetAwaiter().GetResult();
+            proxy.Address = new Uri(Address(failing));
+            return seen;
+        }
+
+        /// <summary>The backend answers again.</summary>
+        public void Reachable() => proxy.Address = new Uri(Url);
+
         public void Dispose()
         {
+            Connected(true);
+            failing?.StopAsync().GetAwaiter().GetResult();
             server.StopAsync().GetAwaiter().GetResult();
             Assert.Empty(Phone.Crashes);
         }
