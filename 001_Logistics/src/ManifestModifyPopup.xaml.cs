@@ -91,6 +91,8 @@ namespace Logistics
                         {
                         }
                         await Navigation.PushAsync(new Network(exception.Message));
+                        // This popup closes too, so the error page is in view.
+                        await PopupNavigation.Instance.PopAsync(true);
                         return;
                     }
                     response = JsonConvert.DeserializeObject<GManifest>(str);

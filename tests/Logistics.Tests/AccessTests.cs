@@ -44,6 +44,12 @@ namespace Logistics.Tests
             Assert.Equal("alert \"Login\": Login Fail  [OK]", app.Phone.Dialog);
             app.Phone.Answer("OK");
             app.Page<Login>();
+
+            // The password travels in the body of the request, never in its address.
+            var seen = app.Answering(200, "{\"Name\":\"Ravi Kumar\",\"Origin_Code\":\"DEL\",\"Origin_Name\":\"Delhi\"}");
+            app.LogIn("9000000001", "delhi1");
+            Assert.Contains(seen, r => r.StartsWith("POST ") && r.EndsWith("/Login"));
+            Assert.DoesNotContain(seen, r => r.Contains("delhi1"));
         }
 
         [Fact]
@@ -65,7 +71,8 @@ namespace Logistics.Tests
             Assert.Equal("alert \"SET PIN\": Invalid Pin !  [Retry]", app.Phone.Dialog);
             app.Phone.Answer("Retry");
 
-            foreach (var (field, digit) in new[] { ("first", "1"), ("second", "2"), ("third", "3"), ("last", "4") })
+            // A digit corrected in its box replaces the one typed before.
+            foreach (var (field, digit) in new[] { ("first", "1"), ("second", "5"), ("second", "2"), ("third", "3"), ("last", "4") })
                 app.Phone.Type(field, digit);
             app.Phone.Tap("btnSave");
             app.Phone.Answer("Finish");
@@ -99,6 +106,15 @@ namespace Logistics.Tests
             app.Phone.Back();
             app.Phone.Answer("Yes");
             Assert.Equal(1, app.Kills);
+        }
+
+        [Fact]
+        public void Home_opens_the_network_page_when_its_permissions_cannot_be_read()
+        {
+            using var app = new TestApp().SignedIn();
+            app.Phone.Row("MenuItemsListView", 2);
+            app.Fails(() => app.Phone.Back());
+            Assert.True(app.Page<HomeDetail>().FindByName<Frame>("frmManifest").IsVisible);
         }
 
         [Fact]
@@ -143,6 +159,33 @@ namespace Logistics.Tests
             app.LogIn("9123456789", "secret");
             Assert.IsType<StreamImageSource>(app.Page<HomeDetail>().FindByName<Image>("dp").Source);
             Assert.IsType<StreamImageSource>(app.Phone.Find<Image>("dp").Source);
+        }
+
+        [Fact]
+        public void Registration_names_what_is_missing_even_without_a_branch_list()
+        {
+            using var app = new TestApp().Registered();
+            app.Phone.Wait(3);
+            app.Phone.Tap("LOGIN");
+            app.Connected(false);
+            app.Phone.Tap("REGISTER");
+            app.Phone.Answer("Retry");
+            app.Phone.Type("cmbBranch", "Mum");
+            app.Phone.Tap("REGISTER");
+            Assert.Equal("alert \"Error\": Required Branch  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+
+            app.Connected(true);
+            app.Phone.Back();
+            app.Phone.Tap("REGISTER");
+            app.Phone.Type("cmbBranch", "Mum");
+            app.Phone.Pick("cmbBranch", "BOM-Mumbai");
+            app.Phone.Tap("REGISTER");
+            Assert.Equal("alert \"Error\": Required Valid Mobile Number  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            app.Phone.Type("etrPhone", "9123456789");
+            app.Phone.Tap("REGISTER");
+            Assert.Equal("alert \"Error\": Required Password  [ok]", app.Phone.Dialog);
         }
     }
 }

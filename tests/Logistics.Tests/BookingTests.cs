@@ -13,7 +13,8 @@ namespace Logistics.Tests
         {
             app.Phone.Type("etrConsignor", "Acme");
             app.Phone.Pick("etrConsignor", "C101-Acme Traders");
-            app.Phone.Type("etrConsignee", "Ram Lal");
+            app.Phone.Type("etrShipper", "Acme #2");
+            app.Phone.Type("etrConsignee", "Ram & Sons");
             app.Phone.Type("etrMode", "Air");
             app.Phone.Pick("etrMode", "AIR-Air Express");
             app.Phone.Type("etrDest", destination.Split('-')[1]);
@@ -45,7 +46,7 @@ namespace Logistics.Tests
             Assert.StartsWith("%PDF", new HttpClient().GetStringAsync(pdf).Result);
 
             var shipment = app.Store.Shipment("5550001");
-            Assert.Equal(("DEL", "BOM", "C101", "Ram Lal", 2, "Booked"), (shipment.Origin, shipment.Destination, shipment.Customer, shipment.Consignee, shipment.Qty, shipment.Status));
+            Assert.Equal(("DEL", "BOM", "C101", "Acme #2", "Ram & Sons", 2, "Booked"), (shipment.Origin, shipment.Destination, shipment.Customer, shipment.Shipper, shipment.Consignee, shipment.Qty, shipment.Status));
             Assert.Equal(new[] { picture }, shipment.Invoices);
             Assert.Equal(new[] { picture }, shipment.Kyc);
         }
@@ -57,6 +58,9 @@ namespace Logistics.Tests
             app.Picture();
             app.Phone.Tap("Booking");
             app.Phone.Toggle("switchawbno");
+            app.Phone.Tap("SAVE");
+            Assert.Equal("alert \"Error\": Required at least one  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
             FillCredit(app);
             app.Phone.Tap("imgInvoice");
             app.Phone.Answer("Choose Existing");
@@ -64,6 +68,28 @@ namespace Logistics.Tests
             app.Phone.Tap("SAVE");
             Assert.Equal("alert \"Booking \": Booking Saved Successfully For Airwaybill Number Of 1000001  [ok]", app.Phone.Dialog);
             Assert.Single(app.Store.Shipment("1000001").Invoices);
+            app.Phone.Answer("ok");
+            app.Phone.Answer("No");
+
+            // A photo dropped by RESET is not posted with the next booking.
+            app.Phone.Tap("imgInvoice");
+            app.Phone.Answer("Choose Existing");
+            app.Phone.Answer("No");
+            app.Phone.Tap("RESET");
+            FillCredit(app);
+            app.Phone.Tap("SAVE");
+            Assert.EndsWith("Number Of 1000002  [ok]", app.Phone.Dialog);
+            Assert.Empty(app.Store.Shipment("1000002").Invoices);
+        }
+
+        [Fact]
+        public void A_customer_whose_branch_cannot_be_looked_up_opens_the_network_page()
+        {
+            using var app = new TestApp().SignedIn();
+            app.Phone.Tap("Booking");
+            app.Phone.Type("etrConsignor", "Acme");
+            app.Fails(() => app.Phone.Pick("etrConsignor", "C101-Acme Traders"));
+            app.Page<Booking>();
         }
 
         [Fact]
@@ -80,6 +106,9 @@ namespace Logistics.Tests
             app.Phone.Type("etrAwbNo", "5550009");
             app.Phone.Date("dpBookDate", DateTime.Today);
             Assert.Equal("alert \"Oops !\": Airwaybill 5550009 is already booked  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            app.Phone.Tap("SAVE");
+            Assert.Equal("alert \"Error\": Enter Valid Airwaybil Number  [ok]", app.Phone.Dialog);
         }
 
         /// <summary>A cash booking from Delhi; its GST rate comes with the mode, its states with the destination.</summary>
@@ -88,8 +117,9 @@ namespace Logistics.Tests
             app.Phone.Type("etrAwbNo", awb);
             app.Phone.Type("etrConsignor", "Walk");
             app.Phone.Pick("etrConsignor", "W101-Walk In Delhi");
-            app.Phone.Type("etrShipper", "Counter");
-            app.Phone.Type("etrConsignee", consignee);
+            app.Phone.Type("etrShipper", "Counter & Co");
+            if (consignee != null)
+                app.Phone.Type("etrConsignee", consignee);
             app.Phone.Type("etrMode", "Air");
             app.Phone.Pick("etrMode", "AIR-Air Express");
             app.Phone.Type("etrDest", destination.Split('-')[1]);
@@ -105,6 +135,7 @@ namespace Logistics.Tests
             Assert.Equal("180.00", app.Phone.Find<Xamarin.Forms.Entry>("etrGST").Text);
             app.Phone.Type("etrReceivedAmt", "1000");
             Assert.Equal("180.00", app.Phone.Find<Xamarin.Forms.Entry>("etrbalAmt").Text);
+            app.Phone.Type("etrRemark", "paid #1");
             app.Phone.Tap("Done");
         }
 
@@ -114,7 +145,7 @@ namespace Logistics.Tests
             using var app = new TestApp().SignedIn();
             app.Picture();
             app.Phone.Tap("Cash Booking");
-            FillCash(app, "7770001", "DEL-Delhi", consignee: "");
+            FillCash(app, "7770001", "DEL-Delhi", consignee: null);
             app.Phone.Tap("SAVE");
             Assert.Equal("alert \"Error\": Please Enter Payment Details  [ok]", app.Phone.Dialog);
             app.Phone.Answer("ok");
@@ -135,6 +166,7 @@ namespace Logistics.Tests
             app.Phone.Answer("No");
             var local = app.Store.Shipment("7770001");
             Assert.Equal((90m, 90m, 0m, 1180m, 180m), (local.CGST, local.SGST, local.IGST, local.TotalAmt, local.Outstanding));
+            Assert.Equal(("Counter & Co", "Gita", "paid #1"), (local.Shipper, local.Consignee, local.PaymentRemark));
             Assert.Single(local.Invoices);
 
             FillCash(app, "7770002", "GGN-Gurugram");
@@ -144,6 +176,55 @@ namespace Logistics.Tests
             app.Phone.Answer("No");
             var other = app.Store.Shipment("7770002");
             Assert.Equal((0m, 0m, 180m, 18m), (other.CGST, other.SGST, other.IGST, other.GstPer));
+            Assert.Empty(other.Invoices);
+        }
+
+        [Fact]
+        public void Cash_booking_stops_at_the_network_page_when_a_request_fails_and_keeps_a_refused_form()
+        {
+            using var app = new TestApp().SignedIn();
+            void Fails(Action step)
+            {
+                app.Fails(step);
+                app.Page<CashBooking>();
+            }
+            Fails(() => app.Phone.Tap("Cash Booking"));
+            app.Phone.Type("etrAwbNo", "7770005");
+            app.Phone.Type("etrConsignor", "Walk");
+            Fails(() => app.Phone.Pick("etrConsignor", "W101-Walk In Delhi"));
+            app.Phone.Pick("etrConsignor", "W101-Walk In Delhi");
+            app.Phone.Type("etrDest", "Gur");
+            Fails(() => app.Phone.Pick("etrDest", "GGN-Gurugram"));
+            app.Phone.Pick("etrDest", "GGN-Gurugram");
+
+            // A mode whose rate comes back empty is charged no GST.
+            app.Phone.Type("etrMode", "Air");
+            app.Answering(200, "");
+            app.Phone.Pick("etrMode", "AIR-Air Express");
+            app.Phone.Answer("ok");
+            app.Reachable();
+            app.Phone.Type("etrShipper", "Counter");
+            app.Phone.Type("etrConsignee", "Gita");
+            app.Phone.Type("etrPcs", "1");
+            app.Phone.Tap("Payment Details");
+            app.Phone.Pick("pPymtMode", "CASH");
+            app.Phone.Type("etrAmt", "1000");
+            Assert.Null(app.Phone.Dialog);
+            Assert.Equal(("0", "1000"), (app.Phone.Find<Xamarin.Forms.Entry>("etrGST").Text, app.Phone.Find<Xamarin.Forms.Entry>("etrTotal").Text));
+            app.Phone.Type("etrReceivedAmt", "1000");
+            app.Phone.Tap("Done");
+            Fails(() => app.Phone.Tap("SAVE"));
+
+            app.Phone.Type("etrMode", "Air");
+            app.Phone.Pick("etrMode", "AIR-Air Express");
+            Pay(app);
+            app.Book("7770005");
+            app.Phone.Tap("SAVE");
+            Assert.Equal("alert \"Error \": Airwaybill 7770005 is already booked  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            Assert.Null(app.Phone.TopPopup);
+            app.Page<CashBooking>();
+            Assert.Equal("Gita", app.Phone.Find<Xamarin.Forms.Entry>("etrConsignee").Text);
         }
 
         [Fact]

@@ -36,8 +36,8 @@ namespace Logistics.Tests
             using var app = new TestApp().SignedIn("9000000004", "rider4");
             var picture = app.Picture();
             app.OutForDelivery("7001", "7002");
-            app.Phone.Tap("POD Update");
-            app.Phone.Row("lstViewList", 0, "imgbtnUpdate");
+            app.Fails(() => app.Phone.Tap("POD Update"), 500, "down", "GetPermission");
+            app.Fails(() => app.Phone.Row("lstViewList", 0, "imgbtnUpdate"));
             Assert.Equal(("Consignee 7001", "Mumbai"), (app.Phone.Find<Label>("lblConsignee").Text, app.Phone.Find<Label>("lblDesti").Text));
             app.Phone.Type("etrReceiver", "Sunil");
             app.Phone.Type("etrPhone", "9822000000");
@@ -45,8 +45,13 @@ namespace Logistics.Tests
             app.Phone.Tap("Myimage");
             app.Phone.Tap("SignImage");
             app.Phone.Sign("signatureView");
+            app.Fails(() => app.Phone.Tap("Save"));
+            app.Fails(() => app.Phone.Tap("Save"), 500, "full", "/postSign");
             app.Phone.Tap("Save");
             Assert.IsType<StreamImageSource>(app.Page<POD>().FindByName<Image>("SignImage").Source);
+            app.Fails(() => app.Phone.Tap("SAVE"));
+            app.Fails(() => app.Phone.Tap("SAVE"), 500, "full", "/postPOD");
+            Assert.Null(app.Store.Shipment("7001").PodImage);
             app.Phone.Tap("SAVE");
             app.Phone.Answer("ok");
             Assert.Equal("1", app.Page<PODPending>().FindByName<Label>("CountAwb").Text);
@@ -69,8 +74,14 @@ namespace Logistics.Tests
             using var app = new TestApp().SignedIn("9000000004", "rider4");
             var picture = app.Picture();
             app.OutForDelivery("7001", "7002");
-            app.Phone.Tap("RTO");
+            app.Fails(() => app.Phone.Tap("RTO"), 500, "down", "GetPermission");
             Assert.Equal("2", app.Phone.Find<Label>("CountAwb").Text);
+            foreach (var request in new[] { "/GetReason", "/Tracking" })
+            {
+                app.Fails(() => app.Phone.Row("lstViewList", 0, "imgbtnUpdate"), 500, "down", request);
+                app.Page<RTO>();
+                app.Phone.Back();
+            }
             app.Phone.Row("lstViewList", 0, "imgbtnUpdate");
             app.Phone.Tap("SAVE");
             Assert.Equal("alert \"Message\": Object reference not set to an instance of an object.  [ok]", app.Phone.Dialog);
@@ -80,6 +91,8 @@ namespace Logistics.Tests
             app.Phone.Pick("pReason", "Door locked");
             app.Phone.Type("edtRemark", "come tomorrow");
             app.Phone.Tap("Myimage");
+            app.Fails(() => app.Phone.Tap("SAVE"));
+            app.Fails(() => app.Phone.Tap("SAVE"), 500, "full", "/PostRTO");
             app.Phone.Tap("SAVE");
             Assert.Equal("alert \"RTO/Pending\": Updated Successfully  [ok]", app.Phone.Dialog);
             app.Phone.Answer("ok");
@@ -140,14 +153,14 @@ namespace Logistics.Tests
             Assert.Equal("alert \"Message\": Please Enter Airwaybil Number  [ok]", app.Phone.Dialog);
             app.Phone.Answer("ok");
             app.Phone.Type("etrAWBNo", "404");
-            app.Phone.Tap("track.png");
+            app.Fails(() => app.Phone.Tap("track.png"));
             var tracking = app.Page<Tracking>();
             Assert.Equal("", tracking.FindByName<Label>("lblStatus").Text);
             Assert.Empty((Model.PODDetails[])tracking.FindByName<ListView>("lstTrack").ItemsSource);
             app.Phone.Back();
             app.Phone.Type("etrAWBNo", "7001");
             app.Phone.Tap("track.png");
-            app.Phone.Tap("Pod Image");
+            app.Fails(() => app.Phone.Tap("Pod Image"), 500, "down", "/GetPodImages");
             Assert.Equal("alert \"Message\": Image Not Available  [ok]", app.Phone.Dialog);
             app.Phone.Answer("ok");
             app.Phone.Back();

@@ -29,9 +29,18 @@ namespace Logistics.Tests
             app.Phone.Row("lstViewList", 2);
             Assert.Equal(new[] { "toast: Shipment Selected", "toast: Shipment Selected" }, app.Phone.TakeNotices());
             Assert.Equal("5003", Plugin.Clipboard.CrossClipboard.Current.Text);
+            app.Phone.Type("sbAwbNo", "500");
+            Assert.Equal(new[] { "#FFFABDA6", "#FFFFFFFF", "#FFFABDA6" }, Colours(app));
             app.Phone.Tap("2 Selected, Click Me");
             var create = app.Page<CreateManifest>();
             Assert.Equal(new[] { "5001", "5003" }, create.selectedManifests.Select(m => m.AwbNo));
+        }
+
+        /// <summary>The background of each row of the list: the selected ones are peach.</summary>
+        public static string[] Colours(TestApp app)
+        {
+            var list = app.Phone.Find<ListView>("lstViewList");
+            return app.Phone.Get(() => ((ITemplatedItemsView<Cell>)list).TemplatedItems.Select(c => ((Frame)((ScrollView)((ViewCell)c).View).Content).BackgroundColor.ToHex()).ToArray());
         }
 
         [Fact]
@@ -70,6 +79,44 @@ namespace Logistics.Tests
             Assert.Null(app.Phone.TopPopup);
             Assert.Equal(new[] { "5001", "5002" }, app.Store.Manifest("101").Awbs);
             Assert.Equal("Manifested to Mumbai", app.Store.Shipment("5002").Status);
+        }
+
+        [Fact]
+        public void Generating_a_manifest_stops_at_the_network_page_when_the_backend_fails_and_sends_the_fields_as_typed()
+        {
+            using var app = AtManifests("5001");
+            app.Fails(() => app.Phone.Tap("Generate Manifest"));
+            app.Phone.Type("sbAwbno", "5001");
+            app.Phone.Tap("FIND");
+
+            // The popup's lists failed to load: typing in its boxes offers nothing.
+            app.Unreachable();
+            app.Phone.Tap("NEXT");
+            app.Phone.Type("etrMode", "Ai");
+            app.Phone.Type("etrVendor", "Bl");
+            app.Phone.Type("etrdest", "Mu");
+            app.Reachable();
+            app.Phone.Back();
+            app.Phone.Tap("btnReconnect");
+
+            app.Phone.Tap("NEXT");
+            app.Phone.Pick("etrdest", "BOM-Mumbai");
+            app.Phone.Pick("etrMode", "AIR-Air Express");
+            app.Phone.Pick("etrVehicleType", "Hired Vehicle");
+            app.Phone.Type("etrVehicleNo", "DL 1&2");
+            app.Phone.Type("etrRemark", "fragile #1");
+            app.Fails(() => app.Phone.Tap("GENERATE MANIFEST"));
+            app.Phone.Tap("NEXT");
+            app.Phone.Pick("etrdest", "BOM-Mumbai");
+            app.Phone.Pick("etrMode", "AIR-Air Express");
+            app.Phone.Pick("etrVehicleType", "Hired Vehicle");
+            app.Phone.Type("etrVehicleNo", "DL 1&2");
+            app.Phone.Type("etrRemark", "fragile #1");
+            app.Phone.Tap("GENERATE MANIFEST");
+            app.Phone.Answer("Close");
+            app.Phone.Answer("No");
+            var manifest = app.Store.Manifest("101");
+            Assert.Equal(("DL 1&2", "fragile #1"), (manifest.VehicleNo, manifest.Remark));
         }
 
         [Fact]
@@ -113,6 +160,8 @@ namespace Logistics.Tests
             Assert.Equal("2", app.Phone.Find<Label>("CountAwb").Text);
 
             app.Phone.Row("lstViewList", 0);
+            app.Fails(() => app.Phone.Tap("Yes"));
+            app.Phone.Row("lstViewList", 0);
             app.Phone.Tap("Yes");
             var result = app.Page<ManifestResult>();
             Assert.Equal("Airwaybill 5001 removed from manifest 101", result.FindByName<Label>("lblMessage").Text);
@@ -123,6 +172,28 @@ namespace Logistics.Tests
         }
 
         [Fact]
+        public void Editing_adds_only_to_a_manifest_found_and_not_cleared()
+        {
+            using var app = AtManifests("5001", "5002");
+            var no = app.Manifest("DEL", "BOM", "5001");
+            app.Phone.Tap("Edit Manifest");
+            app.Phone.Type("etrAwbno", "5002");
+            app.Phone.Tap("ADD");
+            Assert.Equal("alert \"Error\": Manifest 0 cannot be changed at DEL  [Ok]", app.Phone.Dialog);
+            app.Phone.Answer("Ok");
+            app.Phone.Tap("FIND");
+            Assert.Equal("0", app.Phone.Find<Label>("CountAwb").Text);
+
+            app.Phone.Type("etrManifestNo", no);
+            app.Phone.Tap("FIND");
+            app.Phone.Tap("Done");
+            app.Phone.Type("etrAwbno", "5002");
+            app.Phone.Tap("ADD");
+            Assert.Equal("alert \"Error\": Manifest 0 cannot be changed at DEL  [Ok]", app.Phone.Dialog);
+            Assert.Equal(new[] { "5001" }, app.Store.Manifest(no).Awbs);
+        }
+
+        [Fact]
         public void A_manifest_found_by_destination_is_deleted_and_its_shipments_are_pending_again()
         {
             using var app = AtManifests("5001", "5002");
@@ -130,6 +201,7 @@ namespace Logistics.Tests
             app.Phone.Tap("Delete Manifest");
             app.Phone.Type("etrDest", "Mum");
             app.Phone.Pick("etrDest", "BOM-Mumbai");
+            app.Fails(() => app.Phone.Tap("btnDestFind"), 200, "<html>busy</html>");
             app.Phone.Tap("btnDestFind");
             app.Phone.Row("lstManifest", 0);
             Assert.Equal("Do you want delete ?", app.Phone.Find<Label>("lblMessage").Text);
@@ -145,7 +217,10 @@ namespace Logistics.Tests
             using var app = AtManifests("5001", "5002");
             app.Manifest("DEL", "BOM", "5001");
             app.Manifest("DEL", "BLR", "5002");
+            app.Answering(200, "null");
             app.Phone.Tap("View Manifest");
+            Assert.Equal(" Total Count = 0", app.Phone.Find<Label>("CountAwb").Text);
+            app.Fails(() => app.Phone.Tap("SEARCH"), 200, "<html>busy</html>");
             Assert.Equal(" Total Count = 2", app.Phone.Find<Label>("CountAwb").Text);
             app.Phone.Type("sbViewManifest", "102");
             Assert.Single(app.Phone.Find<ListView>("lstManifest").ItemsSource.Cast<object>());
@@ -166,8 +241,15 @@ namespace Logistics.Tests
                 app.Book(awb);
             var first = app.Manifest("DEL", "BOM", "5001", "5002");
             app.Manifest("DEL", "BOM", "5003");
+            app.Answering(200, "null");
+            app.Phone.Tap("Inscan");
+            Assert.Equal((" Total Count = 0", " Total Count = 0"), (app.Phone.Find<Label>("CountAwb").Text, app.Phone.Find<Label>("CountManifest").Text));
+            app.Fails(() => app.Phone.Tap("Manifest-Wise"), 200, "<html>busy</html>");
+            app.Phone.Back();
             app.Phone.Tap("Inscan");
             Assert.Equal(" Total Count = 3", app.Phone.Find<Label>("CountAwb").Text);
+            app.Phone.Row("lstShipment", 0);
+            app.Fails(() => app.Phone.Tap("Yes"));
             app.Phone.Row("lstShipment", 0);
             app.Phone.Tap("Yes");
             Assert.Equal("alert \"Confirmation\": Shipment 5001 inscanned at Mumbai  [Close]", app.Phone.Dialog);

@@ -17,7 +17,18 @@ namespace Logistics.Tests
             app.Book("8003", origin: "BOM");
             app.Call("Booking?awbno=8004&Origin=DEL&OriginName=Delhi&Destination=BOM&Consignor=C101&Consignee=X&Mode=AIR&Qty=1&UserName=9000000003");
             app.Phone.Tap("Report");
+            app.Connected(false);
             app.Phone.Tap("Booking Report");
+            app.Phone.Answer("Retry");
+            app.Phone.Tap("track1.png");
+            app.Phone.Answer("Retry");
+            Assert.Null(app.Phone.TopPopup);
+            app.Connected(true);
+            app.Answering(200, "null");
+            app.Phone.Tap("track1.png");
+            Assert.Equal("Total Count 0  Download", app.Phone.Find<Label>("CountAwb").Text);
+            app.Reachable();
+            app.Phone.Tap("track1.png");
             Assert.Equal("Total Count 2  Download", app.Phone.Find<Label>("CountAwb").Text);
             app.Phone.Date("dpFromDate", DateTime.Today.AddDays(-3));
             app.Phone.Date("dpToDate", DateTime.Today.AddDays(-3));

@@ -32,6 +32,8 @@ namespace Logistics.Tests
             app.Phone.Row("lstViewList", 1);
             app.Phone.Row("lstViewList", 2);
             Assert.Equal("2 Selected, Click Me", app.Phone.Find<Label>("CountAwb").Text);
+            app.Phone.Type("sbAwbNo", "600");
+            Assert.Equal(new[] { "#FFFFFFFF", "#FFFABDA6", "#FFFABDA6" }, ManifestTests.Colours(app));
             app.Phone.Tap("2 Selected, Click Me");
             Assert.Equal(new[] { "6002", "6003" }, app.Page<GenerateDRS>().selectedDRS.Select(r => r.AwbNo));
         }
@@ -56,23 +58,26 @@ namespace Logistics.Tests
             Assert.Contains("toast: Removed Successfully", app.Phone.TakeNotices());
             Assert.Equal("1", app.Phone.Find<Label>("CountAwb").Text);
 
+            app.Fails(() => app.Phone.Tap("NEXT"), 200, "<html>busy</html>");
             app.Phone.Tap("NEXT");
             app.Phone.Tap("GENERATE RUNSHEET");
             Assert.Equal("alert \"Error\": Requird Vehicle Number  [ok]", app.Phone.Dialog);
             app.Phone.Answer("ok");
-            app.Phone.Type("etrVehicleNo", "MH02AB1234");
+            app.Phone.Type("etrVehicleNo", "MH02 AB#1");
             app.Phone.Tap("GENERATE RUNSHEET");
             Assert.Equal("alert \"Error\": Requird Delivery Boy  [ok]", app.Phone.Dialog);
             app.Phone.Answer("ok");
             app.Phone.Type("etrDeliveryBoy", "Vij");
             app.Phone.Pick("etrDeliveryBoy", "Vijay Shinde");
             Assert.Equal("9000000004", app.Phone.Find<Entry>("etrMobile").Text);
-            app.Phone.Tap("GENERATE RUNSHEET");
+            app.Phone.Type("etrArea", "Andheri & Juhu");
+            app.Fails(() => app.Phone.Tap("GENERATE RUNSHEET"), 200, "<html>busy</html>");
             var result = app.Page<ResultPage>();
             Assert.Equal("DRS Number  =  501", result.FindByName<Label>("lblData").Text);
             app.Phone.Tap("Print ?");
             Assert.Equal(app.Url + "Drsprint?DrsNo=501&Location=BOM", app.StartedActivity());
             Assert.Equal(new[] { "6001" }, app.Store.Drs("501").Awbs);
+            Assert.Equal(("MH02 AB#1", "Vijay Shinde", "Andheri & Juhu"), (app.Store.Drs("501").Vehicle, app.Store.Drs("501").Boy, app.Store.Drs("501").Remark));
             Assert.Equal("Out for delivery", app.Store.Shipment("6001").Status);
         }
 
@@ -80,8 +85,14 @@ namespace Logistics.Tests
         public void A_run_sheet_is_edited_by_adding_and_removing_shipments()
         {
             using var app = AtRunsheets();
-            var no = app.Runsheet("BOM", "Vijay Shinde", "9000000004", "6001");
+            var no = app.Runsheet("BOM", "Vijay Shinde", "9000000004", "6001", "6002");
             app.Phone.Tap("Edit DRS");
+            app.Phone.Type("etrAwbno", "6003");
+            app.Phone.Tap("ADD");
+            Assert.Equal("alert \"Error\": Runsheet 0 cannot be changed at BOM  [Ok]", app.Phone.Dialog);
+            app.Phone.Answer("Ok");
+            app.Phone.Tap("FIND");
+            Assert.Equal("0", app.Phone.Find<Label>("CountAwb").Text);
             app.Phone.Type("etrDrsNo", no);
             app.Phone.Tap("FIND");
             app.Phone.Type("etrAwbno", "6001");
@@ -92,11 +103,29 @@ namespace Logistics.Tests
             app.Phone.Tap("ADD");
             Assert.Equal("alert \"Success\": Airwaybill 6003 added to runsheet " + no + "  [Ok]", app.Phone.Dialog);
             app.Phone.Answer("Ok");
-            Assert.Equal("2", app.Phone.Find<Label>("CountAwb").Text);
+            Assert.Equal("3", app.Phone.Find<Label>("CountAwb").Text);
+
+            // A removal refused (another phone took the shipment off first) or lost closes the popup once.
+            app.Phone.Row("lstViewList", 1);
+            app.Call("RemoveDRS?Origin=BOM&UserName=9000000002&DRSNO=" + no + "&AWBNO=6002");
+            app.Phone.Tap("Yes");
+            Assert.Equal("alert \"Error\": Airwaybill 6002 is not on runsheet " + no + "  [Try Again]", app.Phone.Dialog);
+            app.Phone.Answer("Try Again");
+            Assert.Null(app.Phone.Dialog);
+            Assert.Null(app.Phone.TopPopup);
+            app.Phone.Row("lstViewList", 0);
+            app.Fails(() => app.Phone.Tap("Yes"));
             app.Phone.Row("lstViewList", 0);
             app.Phone.Tap("Yes");
             Assert.Equal("Airwaybill 6001 removed from runsheet " + no, app.Page<ManifestResult>().FindByName<Label>("lblMessage").Text);
             Assert.Equal(new[] { "6003" }, app.Store.Drs(no).Awbs);
+
+            // Cleared, the form adds to no run sheet.
+            app.Phone.Back();
+            app.Phone.Tap("Done");
+            app.Phone.Type("etrAwbno", "6001");
+            app.Phone.Tap("ADD");
+            Assert.Equal("alert \"Error\": Runsheet 0 cannot be changed at BOM  [Ok]", app.Phone.Dialog);
         }
 
         [Fact]
@@ -122,7 +151,10 @@ namespace Logistics.Tests
             using var app = AtRunsheets();
             app.Runsheet("BOM", "Vijay Shinde", "9000000004", "6001");
             app.Runsheet("BOM", "Vijay Shinde", "9000000004", "6002");
+            app.Answering(200, "null");
             app.Phone.Tap("View DRS");
+            Assert.Equal(" Total Count = 0", app.Phone.Find<Label>("CountAwb").Text);
+            app.Fails(() => app.Phone.Tap("SEARCH"), 200, "<html>busy</html>");
             Assert.Equal(" Total Count = 2", app.Phone.Find<Label>("CountAwb").Text);
             app.Phone.Row("lstManifest", 1);
             app.Phone.Answer("Yes");

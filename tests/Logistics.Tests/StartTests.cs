@@ -50,6 +50,14 @@ namespace Logistics.Tests
         }
 
         [Fact]
+        public void A_failing_version_check_opens_the_network_page_and_its_retry_checks_again()
+        {
+            using var app = new TestApp();
+            app.Fails(() => app.Registered());
+            Assert.Equal("Version : 1.0", app.Page<Flash>().FindByName<Label>("lblVersion").Text);
+        }
+
+        [Fact]
         public void The_landing_page_shows_the_logo_banners_and_branches_and_turns_them()
         {
             using var app = new TestApp(1);
@@ -64,6 +72,14 @@ namespace Logistics.Tests
             screen = app.Phone.Render();
             Assert.Contains("image " + app.Url + "banner2.png", screen);
             Assert.Contains("label 4 Dock Street", screen);
+
+            // Back from the login page the banners still turn one step every 3 seconds.
+            app.Phone.Tap("LOGIN");
+            app.Phone.Back();
+            var steps = 0;
+            app.Phone.Do(() => ((BindableObject)page.FindByName("MainCarouselView")).PropertyChanged += (s, e) => steps += e.PropertyName == "SelectedIndex" ? 1 : 0);
+            app.Phone.Wait(10);
+            Assert.InRange(steps, 2, 3);
         }
 
         [Fact]

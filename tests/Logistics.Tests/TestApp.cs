@@ -145,17 +145,33 @@ namespace Logistics.Tests
             closed.Stop();
         }
 
-        /// <summary>From now on a failing backend answers every request with this status and body; the requests it saw.</summary>
-        public List<string> Answering(int status, string body)
+        /// <summary>
+        /// From now on a failing backend answers each request (or each whose method and address
+        /// contain only) with this status and body; others go on to the backend. The requests it saw.
+        /// </summary>
+        public List<string> Answering(int status, string body, string only = null)
         {
             var seen = new List<string>();
+            var backend = new HttpClient(new HttpClientHandler { UseProxy = false });
             failing?.StopAsync().GetAwaiter().GetResult();
             failing = WebApplication.Create();
             failing.Urls.Add("http://127.0.0.1:0");
             failing.Run(async context =>
             {
+                var request = context.Request.Method + " " + context.Request.GetDisplayUrl();
                 lock (seen)
-                    seen.Add(context.Request.Method + " " + context.Request.GetDisplayUrl());
+                    seen.Add(request);
+                if (only != null && !request.Contains(only))
+                {
+                    var passed = new HttpRequestMessage(new HttpMethod(context.Request.Method), Url.TrimEnd('/') + context.Request.Path + context.Request.QueryString);
+                    if (context.Request.ContentType != null)
+                        passed.Content = new StreamContent(context.Request.Body) { Headers = { { "Content-Type", context.Request.ContentType } } };
+                    var answer = await backend.SendAsync(passed);
+                    context.Response.StatusCode = (int)answer.StatusCode;
+                    context.Response.ContentType = answer.Content.Headers.ContentType?.ToString();
+                    await answer.Content.CopyToAsync(context.Response.Body);
+                    return;
+                }
                 context.Response.StatusCode = status;
                 await context.Response.WriteAsync(body);
             });
@@ -166,6 +182,24 @@ namespace Logistics.Tests
 
         /// <summary>The backend answers again.</summary>
         public void Reachable() => proxy.Address = new Uri(Url);
+
+        /// <summary>
+        /// The step, taken while the backend is out of reach (or answers as Answering), ends on
+        /// the Network page with no popup or alert left; then the backend is back and RETRY returns.
+        /// </summary>
+        public void Fails(Action step, int status = 0, string body = "", string only = null)
+        {
+            if (status == 0)
+                Unreachable();
+            else
+                Answering(status, body, only);
+            step();
+            Page<Network>();
+            Assert.Null(Phone.TopPopup);
+            Assert.Null(Phone.Dialog);
+            Reachable();
+            Phone.Tap("btnReconnect");
+        }
 
         public void Dispose()
         {
