@@ -266,7 +266,8 @@ namespace Logistics
 
         private void CmbBranch_Unfocused(object sender, FocusEventArgs e)
         {
-            if (cmbBranch.Text.Any(c => c.Equals('-')))
+            // A box left without typing holds no text, which is no branch either.
+            if (cmbBranch.Text != null && cmbBranch.Text.Any(c => c.Equals('-')))
             {
                 cmbBranch.ErrorText = "";
                 validBranch = true;

@@ -46,8 +46,9 @@ namespace Logistics.Tests
             app.Page<Login>();
 
             // The password travels in the body of the request, never in its address.
-            var seen = app.Answering(200, "{\"Name\":\"Ravi Kumar\",\"Origin_Code\":\"DEL\",\"Origin_Name\":\"Delhi\"}");
+            var seen = app.Recording();
             app.LogIn("9000000001", "delhi1");
+            app.Page<HomeDetail>();
             Assert.Contains(seen, r => r.StartsWith("POST ") && r.EndsWith("/Login"));
             Assert.DoesNotContain(seen, r => r.Contains("delhi1"));
         }
@@ -64,8 +65,11 @@ namespace Logistics.Tests
             Assert.Throws<InvalidOperationException>(() => app.Phone.Type("first", "1"));
             Assert.Contains("toast: Incorrect Login Credencial !", app.Phone.TakeNotices());
 
+            var seen = app.Recording();
             app.Phone.Type("etrPassword", "delhi1");
             app.Phone.Type("first", "1");
+            Assert.Contains(seen, r => r.StartsWith("POST ") && r.EndsWith("/Login"));
+            Assert.DoesNotContain(seen, r => r.Contains("delhi1"));
             app.Phone.Type("last", "4");
             app.Phone.Tap("btnSave");
             Assert.Equal("alert \"SET PIN\": Invalid Pin !  [Retry]", app.Phone.Dialog);
@@ -178,8 +182,13 @@ namespace Logistics.Tests
             app.Connected(true);
             app.Phone.Back();
             app.Phone.Tap("REGISTER");
+            app.Phone.Tap("btnRegister");
+            Assert.Equal("alert \"Error\": Required Branch  [ok]", app.Phone.Dialog);
+            app.Phone.Answer("ok");
+            app.Phone.Type("etrName", "Kiran Rao");
             app.Phone.Type("cmbBranch", "Mum");
             app.Phone.Pick("cmbBranch", "BOM-Mumbai");
+            app.Phone.Type("etrHint", "blue");
             app.Phone.Tap("REGISTER");
             Assert.Equal("alert \"Error\": Required Valid Mobile Number  [ok]", app.Phone.Dialog);
             app.Phone.Answer("ok");

@@ -159,6 +159,16 @@ namespace Logistics.Tests
             app.Phone.Answer("Ok");
             Assert.Equal("2", app.Phone.Find<Label>("CountAwb").Text);
 
+            // A removal refused (another phone took the shipment off first) leaves the popup for another try.
+            var change = "Manifest?Origin=DEL&UserName=9000000001&Manifest=" + no + "&AWBNO=5002";
+            app.Call("Remove" + change);
+            app.Phone.Row("lstViewList", 1);
+            app.Phone.Tap("Yes");
+            Assert.Equal("alert \"Error\": Airwaybill 5002 is not on manifest 101  [Try Again]", app.Phone.Dialog);
+            app.Phone.Answer("Try Again");
+            Assert.IsType<ManifestModifyPopup>(app.Phone.TopPopup);
+            app.Phone.Back();
+            app.Call("Modify" + change);
             app.Phone.Row("lstViewList", 0);
             app.Fails(() => app.Phone.Tap("Yes"));
             app.Phone.Row("lstViewList", 0);

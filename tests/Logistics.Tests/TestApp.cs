@@ -48,6 +48,7 @@ namespace Logistics.Tests
             Url = Address(server);
             HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = proxy = new WebProxy(Url);
             Android.OS.Process.Kill = pid => Kills++;
+            Connected(true);
             Phone.Crashes.Clear();
             Launch();
         }
@@ -179,6 +180,9 @@ namespace Logistics.Tests
             proxy.Address = new Uri(Address(failing));
             return seen;
         }
+
+        /// <summary>From now on the requests pass a recorder on their way to the backend; the requests it saw.</summary>
+        public List<string> Recording() => Answering(0, null, "\0");
 
         /// <summary>The backend answers again.</summary>
         public void Reachable() => proxy.Address = new Uri(Url);
