@@ -37,6 +37,7 @@ namespace Logistics.Tests
                 app.Phone.Answer("Take Photo");
                 app.Phone.Answer("No");
             }
+            app.Fails(() => app.Phone.Tap("SAVE"));
             app.Phone.Tap("SAVE");
             Assert.Equal("alert \"Booking \": Booking Saved Successfully  [ok]", app.Phone.Dialog);
             app.Phone.Answer("ok");
@@ -177,6 +178,17 @@ namespace Logistics.Tests
             var other = app.Store.Shipment("7770002");
             Assert.Equal((0m, 0m, 180m, 18m), (other.CGST, other.SGST, other.IGST, other.GstPer));
             Assert.Empty(other.Invoices);
+
+            // A photo dropped by RESET is not posted either.
+            app.Phone.Tap("imgInvoice");
+            app.Phone.Answer("Take Photo");
+            app.Phone.Answer("No");
+            app.Phone.Tap("RESET");
+            FillCash(app, "7770003", "GGN-Gurugram");
+            Pay(app);
+            app.Phone.Tap("SAVE");
+            app.Phone.Answer("ok");
+            Assert.Empty(app.Store.Shipment("7770003").Invoices);
         }
 
         [Fact]
@@ -197,9 +209,14 @@ namespace Logistics.Tests
             Fails(() => app.Phone.Pick("etrDest", "GGN-Gurugram"));
             app.Phone.Pick("etrDest", "GGN-Gurugram");
 
-            // A mode whose rate comes back empty is charged no GST.
             app.Phone.Type("etrMode", "Air");
-            app.Answering(200, "");
+            Fails(() => app.Phone.Pick("etrMode", "AIR-Air Express"));
+            app.Phone.Tap("Payment Details");
+            Assert.Equal("0", app.Phone.Find<Xamarin.Forms.Entry>("etrGST").Text);
+            app.Phone.Back();
+
+            // A mode whose rate comes back empty is charged no GST.
+            app.Answering(200, "", "/GetGST");
             app.Phone.Pick("etrMode", "AIR-Air Express");
             app.Phone.Answer("ok");
             app.Reachable();
