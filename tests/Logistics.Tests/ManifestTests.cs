@@ -99,19 +99,17 @@ namespace Logistics.Tests
             app.Phone.Back();
             app.Phone.Tap("btnReconnect");
 
-            app.Phone.Tap("NEXT");
-            app.Phone.Pick("etrdest", "BOM-Mumbai");
-            app.Phone.Pick("etrMode", "AIR-Air Express");
-            app.Phone.Pick("etrVehicleType", "Hired Vehicle");
-            app.Phone.Type("etrVehicleNo", "DL 1&2");
-            app.Phone.Type("etrRemark", "fragile #1");
-            app.Fails(() => app.Phone.Tap("GENERATE MANIFEST"));
-            app.Phone.Tap("NEXT");
-            app.Phone.Pick("etrdest", "BOM-Mumbai");
-            app.Phone.Pick("etrMode", "AIR-Air Express");
-            app.Phone.Pick("etrVehicleType", "Hired Vehicle");
-            app.Phone.Type("etrVehicleNo", "DL 1&2");
-            app.Phone.Type("etrRemark", "fragile #1");
+            for (var tries = 0; tries < 2; tries++)
+            {
+                app.Phone.Tap("NEXT");
+                app.Phone.Pick("etrdest", "BOM-Mumbai");
+                app.Phone.Pick("etrMode", "AIR-Air Express");
+                app.Phone.Pick("etrVehicleType", "Hired Vehicle");
+                app.Phone.Type("etrVehicleNo", "DL 1&2");
+                app.Phone.Type("etrRemark", "fragile #1");
+                if (tries == 0)
+                    app.Fails(() => app.Phone.Tap("GENERATE MANIFEST"));
+            }
             app.Phone.Tap("GENERATE MANIFEST");
             app.Phone.Answer("Close");
             app.Phone.Answer("No");
