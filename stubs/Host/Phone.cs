@@ -139,6 +139,9 @@ namespace Host
             set => services.TimeScale = value;
         }
 
+        /// <summary>How many of the app's timers still run.</summary>
+        public int Timers => PlatformServices.Running;
+
         /// <summary>Lets the given time pass (timers fire), then waits until the app is quiet.</summary>
         public void Wait(double seconds)
         {

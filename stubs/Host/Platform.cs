@@ -247,6 +247,12 @@ namespace Host
 
         static readonly HashSet<System.Threading.Timer> timers = new HashSet<System.Threading.Timer>();
 
+        /// <summary>How many of the app's timers still run.</summary>
+        public static int Running
+        {
+            get { lock (timers) return timers.Count; }
+        }
+
         public void StopTimers()
         {
             lock (timers)

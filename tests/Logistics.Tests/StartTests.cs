@@ -73,13 +73,12 @@ namespace Logistics.Tests
             Assert.Contains("image " + app.Url + "banner2.png", screen);
             Assert.Contains("label 4 Dock Street", screen);
 
-            // Back from the login page the banners still turn one step every 3 seconds.
+            // Back from the login page, once the earlier timers have had their turn, only the
+            // banner and branch timers of the new appearance run.
             app.Phone.Tap("LOGIN");
             app.Phone.Back();
-            var steps = 0;
-            app.Phone.Do(() => ((BindableObject)page.FindByName("MainCarouselView")).PropertyChanged += (s, e) => steps += e.PropertyName == "SelectedIndex" ? 1 : 0);
-            app.Phone.Wait(10);
-            Assert.InRange(steps, 2, 3);
+            app.Phone.Wait(5.5);
+            Assert.Equal(2, app.Phone.Timers);
         }
 
         [Fact]
