@@ -340,7 +340,7 @@ namespace Logistics
                 {
                     if (user.Inscan.Equals(1))
                     {
-                        Navigation.PushAsync(new Inscan1());
+                        Navigation.PushAsync(new Inscan());
                     }
                     else
                     {

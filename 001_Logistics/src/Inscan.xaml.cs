@@ -12,7 +12,7 @@ using Xamarin.Forms.Xaml;
 namespace Logistics
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class Inscan1 : TabbedPage
+    public partial class Inscan : TabbedPage
     {
         bool Connection = false;
         string ind = "Updating...";
@@ -39,7 +39,7 @@ namespace Logistics
                 return false;
             return true;
         }
-        public Inscan1()
+        public Inscan()
         {
 
             InitializeComponent();
