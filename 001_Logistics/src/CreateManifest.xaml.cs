@@ -32,7 +32,7 @@ namespace Logistics
         public  CreateManifest (ObservableCollection<string> selected)
 		{
 			InitializeComponent ();
-			sbAwbno.SetValue(Plugin.Controls.FloatingLabelEntry.ExtendedControls.ExtendedEntry.CustomKeyboardProperty, (Plugin.Controls.FloatingLabelEntry.Enumerations.CustomKeyboardEnum)4);
+			sbAwbno.SetValue(Plugin.Controls.FloatingLabelEntry.ExtendedControls.ExtendedEntry.CustomKeyboardProperty, Plugin.Controls.FloatingLabelEntry.Enumerations.CustomKeyboardEnum.Numeric);
 			selectedList= selected;
 			NavigationPage.SetHasNavigationBar(this, false);
 			OriginName = Application.Current.Properties["OrignName"] as string;

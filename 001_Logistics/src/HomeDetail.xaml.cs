@@ -29,7 +29,7 @@ namespace Logistics
         private string message = "Sorry, This is under construction";
         private string message1 = "Permission required from branch admin";
         Android.Widget.ToastLength duration = Android.Widget.ToastLength.Short;
-        const int BadgeNotificationId = -2147483648;
+        const int BadgeNotificationId = int.MinValue;
         public HomeDetail()
         {
             InitializeComponent();

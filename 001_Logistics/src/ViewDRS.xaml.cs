@@ -120,7 +120,7 @@ namespace Logistics
                 // The runsheet number and branch are joined into the query string as-is, with no
                 // escaping.
                 var uri = Android.Net.Uri.Parse(url + print + getdata);   //Android
-                Android.Content.Intent intent = new Android.Content.Intent("android.intent.action.VIEW");
+                Android.Content.Intent intent = new Android.Content.Intent(Android.Content.Intent.ActionView);
                 intent.SetDataAndType(uri, "application/pdf");
                 // NewTask is needed because the activity is started from the application context,
                 // not from an activity.
