@@ -125,7 +125,7 @@ namespace Logistics
 
                     // The consignor lookup is restricted to cash customers of the stored Origin
                     // location. For example, Origin "DEL" gives "&T_flag=Cash&Location=DEL".
-                    var custom = $"&T_flag={"Cash"}&Location={Origin}";
+                    var custom = $"&T_flag=Cash&Location={Origin}";
                     var Ccontent = await client.GetStringAsync(url + UrlConsignor + user + custom);
 
                     posts = JsonConvert.DeserializeObject<List<BindingData>>(Ccontent);

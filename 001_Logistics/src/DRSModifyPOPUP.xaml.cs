@@ -32,7 +32,7 @@ namespace Logistics
         const string remove = "RemoveDRS?Origin=";
 
         ObservableCollection<RunsheetPackage> objdata = new ObservableCollection<RunsheetPackage>();
-        global::Logistics.Model.GManifest response;
+        GManifest response;
 
         /// <summary>
         /// Popup that removes one shipment from runsheet drs. key 1 removes it on the server first;

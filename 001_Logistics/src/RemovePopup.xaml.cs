@@ -34,9 +34,9 @@ namespace Logistics
         {
             try
             {
-                global::Android.Content.Context context = global::Android.App.Application.Context;
+                Android.Content.Context context = Android.App.Application.Context;
                 string text = "Removed Successfully";
-                global::Android.Widget.ToastLength duration = global::Android.Widget.ToastLength.Short;
+                Android.Widget.ToastLength duration = Android.Widget.ToastLength.Short;
 
 
                 foreach (PendingManifestData values in objdata.Where(objdata => objdata.AwbNo.Equals(lblAwbno.Text)))
@@ -52,7 +52,7 @@ namespace Logistics
                 }
                 lstdata.ItemsSource = objdata;
                 lblcount.Text = objdata.Count.ToString();
-                global::Android.Widget.Toast.MakeText(context, text, duration).Show();
+                Android.Widget.Toast.MakeText(context, text, duration).Show();
                 Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
             }
             catch (Exception ex)

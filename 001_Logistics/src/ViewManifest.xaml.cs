@@ -120,19 +120,19 @@ namespace Logistics
         {
             // The parameter is the ManifestNo bound through CommandParameter on the tapped frame.
             string manifest = ((TappedEventArgs)e).Parameter.ToString();
-            string action = await this.DisplayActionSheet("Do you want print ?", "Cancel", null, new string[] { "Yes", "No" });
+            string action = await this.DisplayActionSheet("Do you want print ?", "Cancel", null, "Yes", "No");
             if (action == "Yes")
             {
                 var getdata = manifest + "&Location=" + Origin;
                 var uri = Android.Net.Uri.Parse(url + print + getdata);
-                var intent = new global::Android.Content.Intent(global::Android.Content.Intent.ActionView);
+                var intent = new Android.Content.Intent(Android.Content.Intent.ActionView);
                 intent.SetDataAndType(uri, "application/pdf");
                 // NewTask is needed because the activity is started from the application context,
                 // not from an Activity.
                 intent.SetFlags(Android.Content.ActivityFlags.NewTask | Android.Content.ActivityFlags.ClearWhenTaskReset);
                 try
                 {
-                    global::Android.App.Application.Context.StartActivity(intent);
+                    Android.App.Application.Context.StartActivity(intent);
                 }
                 catch (System.Exception ex)
                 {
