@@ -185,12 +185,12 @@ namespace Logistics
                     var storage = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
                     if (camera != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                     {
-                        var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Camera);
+                        await CrossPermissions.Current.RequestPermissionsAsync(Permission.Camera);
                     }
 
                     if (storage != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                     {
-                        var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
+                        await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
                     }
 
 
@@ -464,7 +464,7 @@ namespace Logistics
                                 var contests = "Application/json";
                                 try
                                 {
-                                    var tasks = await httpClient.PostAsync(url + urlInvoiceImage, new StringContent(json.ToString(), System.Text.Encoding.UTF8, contests));
+                                    await httpClient.PostAsync(url + urlInvoiceImage, new StringContent(json.ToString(), System.Text.Encoding.UTF8, contests));
                                 }
                                 catch (HttpRequestException huh)
                                 {
@@ -492,7 +492,7 @@ namespace Logistics
                                 var contests1 = "Application/json";
                                 try
                                 {
-                                    var tasks1 = await httpClient1.PostAsync(url + urlKYCImage, new StringContent(jsonKYC.ToString(), System.Text.Encoding.UTF8, contests1));
+                                    await httpClient1.PostAsync(url + urlKYCImage, new StringContent(jsonKYC.ToString(), System.Text.Encoding.UTF8, contests1));
                                 }
                                 catch (HttpRequestException huh)
                                 {
@@ -731,7 +731,7 @@ namespace Logistics
                                 var contests = "Application/json";
                                 try
                                 {
-                                    var tasks = await httpClient.PostAsync(url + urlInvoiceImage, new StringContent(json.ToString(), System.Text.Encoding.UTF8, contests));
+                                    await httpClient.PostAsync(url + urlInvoiceImage, new StringContent(json.ToString(), System.Text.Encoding.UTF8, contests));
                                 }
                                 catch (HttpRequestException huh)
                                 {
@@ -760,7 +760,7 @@ namespace Logistics
                                     var contests1 = "Application/json";
                                     try
                                     {
-                                        var tasks1 = await httpClient1.PostAsync(url + urlKYCImage, new StringContent(jsonKYC.ToString(), System.Text.Encoding.UTF8, contests1));
+                                        await httpClient1.PostAsync(url + urlKYCImage, new StringContent(jsonKYC.ToString(), System.Text.Encoding.UTF8, contests1));
                                     }
                                     catch (HttpRequestException huh)
                                     {
@@ -912,12 +912,12 @@ namespace Logistics
                     var storage = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
                     if (camera != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                     {
-                        var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Camera);
+                        await CrossPermissions.Current.RequestPermissionsAsync(Permission.Camera);
                     }
 
                     if (storage != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                     {
-                        var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
+                        await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
                     }
 
 

@@ -354,7 +354,7 @@ namespace Logistics
                             var scontest = "Application/json";
                             try
                             {
-                                var otask = await hpclient.PostAsync(url + urlInvoiceImage, new StringContent(json.ToString(), Encoding.UTF8, scontest));
+                                await hpclient.PostAsync(url + urlInvoiceImage, new StringContent(json.ToString(), Encoding.UTF8, scontest));
                             }
                             catch (HttpRequestException ex)
                             {
@@ -378,7 +378,7 @@ namespace Logistics
                             var scontest1 = "Application/json";
                             try
                             {
-                                var otask1 = await hpclient1.PostAsync(url + urlKYCImage, new StringContent(jsonKYC.ToString(), Encoding.UTF8, scontest1));
+                                await hpclient1.PostAsync(url + urlKYCImage, new StringContent(jsonKYC.ToString(), Encoding.UTF8, scontest1));
                             }
                             catch (HttpRequestException ex)
                             {
@@ -612,7 +612,7 @@ namespace Logistics
                             var scontest = "Application/json";
                             try
                             {
-                                var otask = await hpclient.PostAsync(url + urlInvoiceImage, new StringContent(json.ToString(), Encoding.UTF8, scontest));
+                                await hpclient.PostAsync(url + urlInvoiceImage, new StringContent(json.ToString(), Encoding.UTF8, scontest));
                             }
                             catch (HttpRequestException ex)
                             {
@@ -634,7 +634,7 @@ namespace Logistics
                             var scontest1 = "Application/json";
                             try
                             {
-                                var otask1 = await hpclient1.PostAsync(url + urlKYCImage, new StringContent(jsonKYC.ToString(), Encoding.UTF8, scontest1));
+                                await hpclient1.PostAsync(url + urlKYCImage, new StringContent(jsonKYC.ToString(), Encoding.UTF8, scontest1));
                             }
                             catch (HttpRequestException ex)
                             {
@@ -962,11 +962,11 @@ namespace Logistics
                     var storage = await CrossPermissions.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Storage);
                     if (camera != PermissionStatus.Granted)
                     {
-                        var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Camera);
+                        await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Camera);
                     }
                     if (storage != PermissionStatus.Granted)
                     {
-                        var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Storage);
+                        await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Storage);
                     }
 
                     Boolean addmore = true;
@@ -1123,11 +1123,11 @@ namespace Logistics
                     var storage = await CrossPermissions.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Storage);
                     if (camera != PermissionStatus.Granted)
                     {
-                        var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Camera);
+                        await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Camera);
                     }
                     if (storage != PermissionStatus.Granted)
                     {
-                        var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Storage);
+                        await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Storage);
                     }
 
                     Boolean addmore = true;

@@ -102,7 +102,6 @@ namespace Logistics
 
 					lblOrigin.Text = track.Origin.ToString();
 					lblDesti.Text = track.Destination.ToString();
-					string loca = "";
 					
 
 				await PopupNavigation.Instance.PopAsync(true);
@@ -159,7 +158,7 @@ namespace Logistics
 
 				if (camera != PermissionStatus.Granted)
 				{
-					var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Camera);
+					await CrossPermissions.Current.RequestPermissionsAsync(Permission.Camera);
 				}
 
 				await Navigation.PushPopupAsync(new Indicator(ind));

@@ -152,7 +152,7 @@ namespace Logistics
             var phone = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Phone);
             if (phone != PermissionStatus.Granted)
             {
-                var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Phone });
+                await CrossPermissions.Current.RequestPermissionsAsync(Permission.Phone);
             }
             // The bound CommandParameter is the row's ConsigneeContact, passed through the tap
             // event.
@@ -165,7 +165,7 @@ namespace Logistics
             var phone = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Phone);
             if (phone != PermissionStatus.Granted)
             {
-                var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Phone });
+                await CrossPermissions.Current.RequestPermissionsAsync(Permission.Phone);
             }
             string contactno = ((TappedEventArgs)e).Parameter.ToString();
             Device.OpenUri(new Uri("sms:+91" + contactno + "?body=Hello Qualevio"));

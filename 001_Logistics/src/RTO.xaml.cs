@@ -297,7 +297,7 @@ namespace Logistics
                 var cameraResult = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Camera);
                 if (cameraResult != PermissionStatus.Granted)
                 {
-                    var results = await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Camera);
+                    await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Camera);
                 }
 
 

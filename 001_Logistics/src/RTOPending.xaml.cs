@@ -120,7 +120,7 @@ namespace Logistics
             var phone = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Phone);
             if (phone != PermissionStatus.Granted)
             {
-                var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Phone);
+                await CrossPermissions.Current.RequestPermissionsAsync(Permission.Phone);
             }
             string contactno = ((TappedEventArgs)e).Parameter.ToString();
             Device.OpenUri(new System.Uri("tel:+91" + contactno));
@@ -130,7 +130,7 @@ namespace Logistics
             var phone = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Phone);
             if (phone != PermissionStatus.Granted)
             {
-                var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Phone);
+                await CrossPermissions.Current.RequestPermissionsAsync(Permission.Phone);
             }
             string contactno = ((TappedEventArgs)e).Parameter.ToString();
             Device.OpenUri(new System.Uri("sms:+91" + contactno + "?body=Hello Qualevio"));

@@ -172,8 +172,6 @@ namespace Logistics
 
         private async void BtnRegister_Clicked(object sender, EventArgs e)
         {
-            var str = Objloc?.Where(a => a.Location_Code.Equals(cmbBranch.SelectedItem.ToString().Split('-')[0].ToUpper()));
-
             try
             {
                 if (!validBranch)
@@ -297,13 +295,13 @@ namespace Logistics
 
                     if (cameraStatus != PermissionStatus.Granted)
                     {
-                        var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Camera);
+                        await CrossPermissions.Current.RequestPermissionsAsync(Permission.Camera);
 
                     }
                     if (storageStatus != PermissionStatus.Granted)
                     {
 
-                        var cameraResult = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
+                        await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
                     }
 
                     await CrossMedia.Current.Initialize();
