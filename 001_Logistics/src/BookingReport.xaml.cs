@@ -38,10 +38,10 @@ namespace Logistics
         readonly HttpClient client = new HttpClient();
         private string message = "Sorry, Data not found";
         /// <summary>
-        /// Query is built as str + from date, then "&amp;Todate=" and "&amp;Username=", so the
+        /// Query is built as strbooking + from date, then "&amp;Todate=" and "&amp;Username=", so the
         /// service must accept these names exactly.
         /// </summary>
-        const string str = "getBookingReport?FromDate=";
+        const string strbooking = "getBookingReport?FromDate=";
         Android.Widget.ToastLength duration = Android.Widget.ToastLength.Short;
         /// <summary>
         /// Checks only that the device reports a connection, not that the service answers; request
@@ -71,7 +71,7 @@ namespace Logistics
                 string data = "";
                 try
                 {
-                    data = await client.GetStringAsync(url + str + fromdate);
+                    data = await client.GetStringAsync(url + strbooking + fromdate);
                 }
                 catch (Exception hEX)
                 {
@@ -114,7 +114,7 @@ namespace Logistics
                 string data = "";
                 try
                 {
-                    data = await client.GetStringAsync(url + str + fromdate);
+                    data = await client.GetStringAsync(url + strbooking + fromdate);
                 }
                 catch (Exception hEX)
                 {

@@ -57,11 +57,11 @@ namespace Logistics
         {
             PIN = first.Text + second.Text + third.Text + last.Text;
             second.Focus();
-            var text = (Entry)sender;
-            var validText = text.Text.ToString().Length;
-            if (validText > 1)
+            var entry = (Entry)sender;
+            var length = entry.Text.ToString().Length;
+            if (length > 1)
             {
-                first.Text = text.Text.ToString().Remove(validText - 1);
+                first.Text = entry.Text.ToString().Remove(length - 1);
                 second.Focus();
             }
         }
@@ -70,11 +70,11 @@ namespace Logistics
         {
             PIN = first.Text + second.Text + third.Text + last.Text;
             third.Focus();
-            var text = (Entry)sender;
-            var validText = text.Text.ToString().Length;
-            if (validText > 1)
+            var entry = (Entry)sender;
+            var length = entry.Text.ToString().Length;
+            if (length > 1)
             {
-                second.Text = text.Text.ToString().Remove(validText - 1);
+                second.Text = entry.Text.ToString().Remove(length - 1);
                 third.Focus();
             }
         }
@@ -83,11 +83,11 @@ namespace Logistics
         {
             PIN = first.Text + second.Text + third.Text + last.Text;
             last.Focus();
-            var text = (Entry)sender;
-            var validText = text.Text.ToString().Length;
-            if (validText > 1)
+            var entry = (Entry)sender;
+            var length = entry.Text.ToString().Length;
+            if (length > 1)
             {
-                third.Text = text.Text.ToString().Remove(validText - 1);
+                third.Text = entry.Text.ToString().Remove(length - 1);
                 last.Focus();
             }
         }
@@ -95,11 +95,11 @@ namespace Logistics
         private void Last_TextChanged(object sender, TextChangedEventArgs e)
         {
             PIN = first.Text + second.Text + third.Text + last.Text;
-            var text = (Entry)sender;
-            var validText = text.Text.ToString().Length;
-            if (validText > 1)
+            var entry = (Entry)sender;
+            var length = entry.Text.ToString().Length;
+            if (length > 1)
             {
-                last.Text = text.Text.ToString().Remove(validText - 1);
+                last.Text = entry.Text.ToString().Remove(length - 1);
                 btnSave.Focus();
             }
             btnSave.IsEnabled = true;

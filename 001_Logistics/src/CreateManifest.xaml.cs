@@ -99,7 +99,7 @@ namespace Logistics
                 string awbno = sbAwbno.Text;
                 try
                 {
-                    var ii = false;
+                    var found = false;
                     // A waybill already in the list is rejected before the lookup, so neither the
                     // count nor the weight grows twice for it.
                     if (selectedManifests.Where(a => a.AwbNo.Equals(awbno)).Count() != 0)
@@ -118,7 +118,7 @@ namespace Logistics
                         // decimal, starting from "0" in the XAML. Example: "1.250" plus 2.5 gives
                         // "3.750", always with three decimals.
                         lblWeight.Text = (decimal.Parse(lblWeight.Text) + item.AtualWt).ToString("###########0.000");
-                        ii = true;
+                        found = true;
                         sbAwbno.Text = "";
                         sbAwbno.Focus();
                         break;
@@ -127,7 +127,7 @@ namespace Logistics
                     // on the duplicate and not-found paths too.
                     CountAwb.Text = selectedManifests.Count.ToString();
                     lstViewList.ItemsSource = selectedManifests;
-                    if (!ii)
+                    if (!found)
                     {
                         DisplayAlert("Search", "Shipment not found", "ok");
                         sbAwbno.Text = "";

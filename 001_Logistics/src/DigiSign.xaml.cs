@@ -38,8 +38,8 @@ namespace Logistics
 
         public bool IsBlogReachableAndRunning()
         {
-            var uri = CrossConnectivity.Current;
-            if (!uri.IsConnected)
+            var connectivity = CrossConnectivity.Current;
+            if (!connectivity.IsConnected)
             {
                 return false;
             }

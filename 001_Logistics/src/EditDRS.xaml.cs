@@ -224,11 +224,11 @@ namespace Logistics
             {
                 // The parameter is the tapped row's AwbNo, bound as CommandParameter in the item
                 // template.
-                var ss = ((TappedEventArgs)e).Parameter.ToString();
-                int i = 1;
+                var awbno = ((TappedEventArgs)e).Parameter.ToString();
+                int key = 1;
                 // The popup receives the list view, both labels and the collection itself so it
                 // can update the count, weight and rows in place after a change.
-                this.Navigation.PushPopupAsync(new DRSModifyPOPUP(i, ss, lstViewList, CountAwb, ObjRunsheet, lblWeight, DRS));
+                this.Navigation.PushPopupAsync(new DRSModifyPOPUP(key, awbno, lstViewList, CountAwb, ObjRunsheet, lblWeight, DRS));
             }
             else
             {

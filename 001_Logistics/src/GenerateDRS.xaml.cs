@@ -45,8 +45,8 @@ namespace Logistics
         }
         public Boolean IsBlogReachableAndRunning()
         {
-            var a = CrossConnectivity.Current;
-            if (!a.IsConnected)
+            var connectivity = CrossConnectivity.Current;
+            if (!connectivity.IsConnected)
                 return false;
             else
                 return true;
@@ -60,10 +60,10 @@ namespace Logistics
                 lblHeading.Text = "Runsheet From " + OriginName;
                 await Navigation.PushPopupAsync(new Indicator(ind));
 
-                string b = "";
+                string content = "";
                 try
                 {
-                    b = await client.GetStringAsync(url + pending + Origin);
+                    content = await client.GetStringAsync(url + pending + Origin);
                 }
                 catch (HttpRequestException httpe)
                 {
@@ -80,7 +80,7 @@ namespace Logistics
 
                 // The pending shipments are fetched once each time the page appears, and every
                 // Find searches this local copy rather than calling the server.
-                lstRunsheet = JsonConvert.DeserializeObject<List<RunsheetPackage>>(b);
+                lstRunsheet = JsonConvert.DeserializeObject<List<RunsheetPackage>>(content);
                 pendingDRS = new ObservableCollection<RunsheetPackage>(lstRunsheet);
 
                 foreach (var i in selectedList)
@@ -113,15 +113,15 @@ namespace Logistics
                 string awbno = sbAwbno.Text;
                 try
                 {
-                    Boolean r = false;
+                    Boolean found = false;
 
                     // Waybill matching is an exact, case-sensitive string comparison against
                     // AwbNo.
-                    var a = from selectedDRS in this.selectedDRS where selectedDRS.AwbNo.Equals(awbno) select selectedDRS;
+                    var added = from selectedDRS in this.selectedDRS where selectedDRS.AwbNo.Equals(awbno) select selectedDRS;
                     // A waybill that is already on the sheet is turned away before the pending
                     // list is searched, so it is neither added twice nor counted twice in the
                     // totals.
-                    if (a.Count() != 0)
+                    if (added.Count() != 0)
                     {
                         Toast.MakeText(Android.App.Application.Context, "Already Added", ToastLength.Short).Show();
 
@@ -130,9 +130,9 @@ namespace Logistics
                         return;
                     }
 
-                    var sa = from pendingDRS in this.pendingDRS where pendingDRS.AwbNo.Equals(awbno) select pendingDRS;
+                    var matches = from pendingDRS in this.pendingDRS where pendingDRS.AwbNo.Equals(awbno) select pendingDRS;
 
-                    foreach (var i in sa)
+                    foreach (var i in matches)
                     {
                         this.selectedDRS.Add(i);
 
@@ -140,7 +140,7 @@ namespace Logistics
                         // always hold a parsable decimal; the XAML starts it at "0". For example,
                         // "1.500" plus 2.25 gives "3.750", always shown with three decimals.
                         lblWeight.Text = (decimal.Parse(lblWeight.Text) + i.ActualWt).ToString("###########0.000");
-                        r = true;
+                        found = true;
                         sbAwbno.Text = "";
                         sbAwbno.Focus();
                         // Only the first pending shipment with a matching waybill is added, even
@@ -152,7 +152,7 @@ namespace Logistics
                     // receive, so changes they make to it show up here.
                     lstViewList.ItemsSource = this.selectedDRS;
 
-                    if (r == false)
+                    if (found == false)
                     {
                         DisplayAlert("Search", "Shipment not found", "ok");
 

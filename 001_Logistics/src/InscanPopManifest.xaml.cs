@@ -13,7 +13,7 @@ namespace Logistics
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InscanPopManifest : Rg.Plugins.Popup.Pages.PopupPage
     {
-        const string InscanAwb = "InscanBySum?Manifest=";
+        const string InscanManifest = "InscanBySum?Manifest=";
         private bool Connection = false;
         private string ManifestNo = "";
         private string Manifest = "";
@@ -67,11 +67,11 @@ namespace Logistics
             if (Connection == true)
             {
                 // Only the remark is escaped; the other values go into the query as they are.
-                string byawbno = Manifest + "&Origin=" + Origin + "&Dest=" + Location_Code + "&Destname=" + LocationName + "&remark=" + Uri.EscapeDataString(etrRemark1.Text ?? "");
+                string bymanifest = Manifest + "&Origin=" + Origin + "&Dest=" + Location_Code + "&Destname=" + LocationName + "&remark=" + Uri.EscapeDataString(etrRemark1.Text ?? "");
                 string response = ""; 
                 try
                 {
-                    response = await client.GetStringAsync(url + InscanAwb + byawbno);
+                    response = await client.GetStringAsync(url + InscanManifest + bymanifest);
                 }
                 catch (HttpRequestException ex)
                 {

@@ -75,7 +75,7 @@ namespace Logistics
                 {
                      content = await client.GetStringAsync(url + search + strpluse);
                 }
-                catch (HttpRequestException f)
+                catch (HttpRequestException ex)
                 {
                     try
                     {
@@ -87,7 +87,7 @@ namespace Logistics
                     {
 
                     }
-                    await Navigation.PushAsync(new Network(f.Message));
+                    await Navigation.PushAsync(new Network(ex.Message));
                     return;
                 }
                 lstManifest = JsonConvert.DeserializeObject<List<PendingManifestData>>(content);
@@ -132,7 +132,7 @@ namespace Logistics
                 {
                     content = await client.GetStringAsync(url + addition + add);
                 }
-                catch (HttpRequestException f)
+                catch (HttpRequestException ex)
                 {
                     try
                     {
@@ -144,7 +144,7 @@ namespace Logistics
                     {
 
                     }
-                    await Navigation.PushAsync(new Network(f.Message));
+                    await Navigation.PushAsync(new Network(ex.Message));
                     return;
                 }
 
@@ -174,11 +174,11 @@ namespace Logistics
             Connection = IsBlogReachableAndRunning();
             if (Connection)
             {
-                var i = ((TappedEventArgs)e).Parameter.ToString();
+                var awbno = ((TappedEventArgs)e).Parameter.ToString();
 
                 // The popup receives the list view, count label, weight label and collection so it
                 // can update this page itself after a removal.
-                Navigation.PushPopupAsync(new ManifestModifyPopup(i,lstViewList, CountAwb, pendingManifests,lblWeight,Manifest));
+                Navigation.PushPopupAsync(new ManifestModifyPopup(awbno,lstViewList, CountAwb, pendingManifests,lblWeight,Manifest));
             }
             else
             {

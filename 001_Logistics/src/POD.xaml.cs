@@ -162,14 +162,14 @@ namespace Logistics
 				}
 
 				await Navigation.PushPopupAsync(new Indicator(ind));
-				var wt = CrossMedia.Current;
-				var add = new StoreCameraMediaOptions
+				var media = CrossMedia.Current;
+				var options = new StoreCameraMediaOptions
 				{
 					PhotoSize = PhotoSize.Small				
 				};
 				// A small photo size keeps the Base64 upload short. The result is null when the
 				// driver cancels the camera.
-				file = await wt.TakePhotoAsync(add);
+				file = await media.TakePhotoAsync(options);
 
 				if (file == null)
 				{

@@ -154,9 +154,9 @@ namespace Logistics
         }
          public bool IsBlogReachableAndRunning()
         {
-            var foo = CrossConnectivity.Current;
+            var connectivity = CrossConnectivity.Current;
 
-            if (!foo.IsConnected)
+            if (!connectivity.IsConnected)
             {
 
                 return false;

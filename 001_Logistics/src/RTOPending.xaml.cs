@@ -137,10 +137,10 @@ namespace Logistics
         }
         private void OnUpdateClick(object sender, EventArgs e)
         {
-            var admin = ((TappedEventArgs)e).Parameter.ToString();
+            var clicked = ((TappedEventArgs)e).Parameter.ToString();
             foreach (var i in posts)
             {
-                if (i.AWBNumber.Equals(admin))
+                if (i.AWBNumber.Equals(clicked))
                 {
                     Navigation.PushAsync(new RTO(i));
                     break;

@@ -135,8 +135,8 @@ namespace Logistics
         {
             // Matches the chosen name case-insensitively; First throws if no name matches, and
             // with duplicate names the first entry's mobile wins.
-            var md = Objemp.Where(a => a.Name.ToLower().Equals(etrDeliveryBoy.Text.ToLower())).ToList().First().Mobile;
-            etrMobile.Text = md.ToString();
+            var mobile = Objemp.Where(a => a.Name.ToLower().Equals(etrDeliveryBoy.Text.ToLower())).ToList().First().Mobile;
+            etrMobile.Text = mobile.ToString();
         }
 
         private async void BtnDRS_Clicked(object sender, System.EventArgs e)

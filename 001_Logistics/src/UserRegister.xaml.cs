@@ -57,14 +57,14 @@ namespace Logistics
                     {
 
                     }
-                    Model.ProfileDP ad = new Model.ProfileDP();
+                    Model.ProfileDP profileDP = new Model.ProfileDP();
                     try
                     {
-                        ad = con.Table<Model.ProfileDP>().ToList().LastOrDefault();
+                        profileDP = con.Table<Model.ProfileDP>().ToList().LastOrDefault();
 
-                        if (ad.GetImage != null)
+                        if (profileDP.GetImage != null)
                         {
-                            Stream ms = new MemoryStream(ad.GetImage);
+                            Stream ms = new MemoryStream(profileDP.GetImage);
                             dp.Source = ImageSource.FromStream(() => ms);
                         }
 
@@ -210,10 +210,10 @@ namespace Logistics
 
                         String strUri = Uri.EscapeDataString(etrPhone.Text) + "&Name=" + Uri.EscapeDataString(etrName.Text ?? "") + "&Pass="
                         + Uri.EscapeDataString(etrConfirm.Text) + "&hint=" + Uri.EscapeDataString(etrHint.Text ?? "") + "&Location=" + Uri.EscapeDataString(cmbBranch.SelectedItem.ToString().Split('-')[0]);
-                        var s = "";
+                        var result = "";
                         try
                         {
-                            s = await client.GetStringAsync(url + strsend + strUri);
+                            result = await client.GetStringAsync(url + strsend + strUri);
                         }
                         catch (HttpRequestException ex)
                         {
@@ -229,8 +229,8 @@ namespace Logistics
                             await Navigation.PushAsync(new Network(ex.Message));
                         }
                         await PopupNavigation.Instance.PopAsync();
-                        var m = s.ToString().Replace("\"", string.Empty);
-                        await DisplayAlert("Register", m, "Ok");
+                        var message = result.ToString().Replace("\"", string.Empty);
+                        await DisplayAlert("Register", message, "Ok");
 
                         Navigation.RemovePage(this);
 
@@ -316,10 +316,10 @@ namespace Logistics
                         dp.Source = ImageSource.FromStream(() => file.GetStream());
                         string fullPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "sqlite1.db3");
                         con = new SQLiteConnection(fullPath, true);
-                        Model.ProfileDP ad = new Model.ProfileDP();
-                        ad.GetImage = new byte[file.GetStream().Length];
-                        file.GetStream().Read(ad.GetImage, 0, (int)file.GetStream().Length);
-                        con.Insert(ad);
+                        Model.ProfileDP profileDP = new Model.ProfileDP();
+                        profileDP.GetImage = new byte[file.GetStream().Length];
+                        file.GetStream().Read(profileDP.GetImage, 0, (int)file.GetStream().Length);
+                        con.Insert(profileDP);
                     }
                     else
                     {
@@ -347,10 +347,10 @@ namespace Logistics
 
                         string fullPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "sqlite1.db3");
                         con = new SQLiteConnection(fullPath, true);
-                        Model.ProfileDP ad = new Model.ProfileDP();
-                        ad.GetImage = new byte[file.GetStream().Length];
-                        file.GetStream().Read(ad.GetImage, 0, (int)file.GetStream().Length);
-                        con.Insert(ad);
+                        Model.ProfileDP profileDP = new Model.ProfileDP();
+                        profileDP.GetImage = new byte[file.GetStream().Length];
+                        file.GetStream().Read(profileDP.GetImage, 0, (int)file.GetStream().Length);
+                        con.Insert(profileDP);
 
                     }
                     else

@@ -73,7 +73,7 @@ namespace Logistics
                     // A malformed body fails like a lost connection; a null one lists nothing.
                     lstView = JsonConvert.DeserializeObject<List<ViewManifestData>>(data) ?? new List<ViewManifestData>();
                 }
-                catch (Exception h1)
+                catch (Exception ex)
                 {
                     try
                     {
@@ -87,7 +87,7 @@ namespace Logistics
                     {
 
                     }
-                    await Navigation.PushAsync(new Network(h1.Message));
+                    await Navigation.PushAsync(new Network(ex.Message));
                     return;
                 }
 
