@@ -150,7 +150,7 @@ namespace Logistics
                 // The sum is formatted with at least one integer digit and exactly three decimals,
                 // e.g. weights 1.5 and 2.25 sum to 3.75 and show as "3.750"; an empty sheet shows
                 // "0.000".
-                lblWeight.Text = decimal.Parse(weight.ToString()).ToString("####0.000");
+                lblWeight.Text = weight.ToString("####0.000");
                 #endregion
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
             }

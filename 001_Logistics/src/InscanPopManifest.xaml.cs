@@ -51,7 +51,7 @@ namespace Logistics
         public bool IsBlogReachableAndRunning()
         {
             
-            var isReachable = (CrossConnectivity.Current.IsConnected);
+            var isReachable = CrossConnectivity.Current.IsConnected;
             if (isReachable == false)
             {
                 return false;

@@ -30,9 +30,8 @@ namespace Logistics
             base.OnAppearing();
             etrUsername.Focus();
             await Navigation.PushPopupAsync(new Indicator(ind));
-            var CompanyReg = Application.Current.Properties["CompanyURL"];
-            url = CompanyReg as string;
-            imgCompany.Source = Application.Current.Properties["CompanyURL"] + "" + "Getlogo";
+            url = Application.Current.Properties["CompanyURL"] as string;
+            imgCompany.Source = Application.Current.Properties["CompanyURL"] + "Getlogo";
             await PopupNavigation.Instance.PopAsync(true);
         }
         public bool IsBlogReachableAndRunning() //this method is for checking with the Plugin.Connectivity and determine whether Cellular data or WiFi is avaiable on the device

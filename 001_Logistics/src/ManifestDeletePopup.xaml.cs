@@ -98,7 +98,6 @@ namespace Logistics
                     else
                     {
                         lblData.IsVisible = false;
-                        lblData.IsVisible = false;
                         // Orange marks a failed delete. The progress spinner is hidden in every
                         // outcome so it never keeps running after the reply arrives.
                         stlResult.BackgroundColor = Xamarin.Forms.Color.FromHex("#F5A624");
@@ -146,7 +145,6 @@ namespace Logistics
                     else
                     {
                         imgOk.Source = "Error.png";
-                        lblData.IsVisible = false;
                         lblData.IsVisible = false;
                         stlResult.BackgroundColor = Xamarin.Forms.Color.FromHex("#F5A624");
                         ACTProgress.IsVisible = false;

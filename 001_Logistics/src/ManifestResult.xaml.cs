@@ -27,8 +27,7 @@ namespace Logistics
 
 			// Message must be non-null: ToString and Replace run on it unguarded. All double
 			// quotes are stripped, so a JSON string literal such as "\"Saved\"" shows as Saved.
-			string jsonQuoted = Message.ToString();
-			string json = jsonQuoted.Replace("\"", string.Empty);
+			string json = Message.ToString().Replace("\"", string.Empty);
 
 			if (HasError == false)
 			{
@@ -49,7 +48,6 @@ namespace Logistics
 			}
 			else{
 				imgOk.IsVisible = false;
-				lblData.IsVisible = false;
 				lblData.IsVisible = false;
 
 				stlResult.BackgroundColor = Color.FromHex("#FFCC33");

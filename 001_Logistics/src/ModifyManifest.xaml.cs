@@ -102,7 +102,7 @@ namespace Logistics
                 
                 // Sums AtualWt over every loaded shipment, not the filtered view, and shows three
                 // decimals; e.g. 12.5 and 3.25 give "15.750". An empty list shows "0.000".
-                lblWeight.Text = decimal.Parse(weight.ToString()).ToString("####0.000");
+                lblWeight.Text = weight.ToString("####0.000");
                 await PopupNavigation.Instance.PopAsync();
             }
             else

@@ -108,7 +108,6 @@ namespace Logistics
                 {
                     imgOk.Source = "Error.png";
                     lblData.IsVisible = false;
-                    lblData.IsVisible = false;
                     stlResult.BackgroundColor = Color.FromHex("#F5A624");
                     ACTProgress.IsVisible = false;
                     ACTProgress.IsRunning = false;

@@ -72,8 +72,7 @@ namespace Logistics
             if (Connection == true)
             {
                 // GenerateDRS always starts from a new, empty collection.
-                var page = new ObservableCollection<string>();
-                Navigation.PushAsync(new GenerateDRS(page));
+                Navigation.PushAsync(new GenerateDRS(new ObservableCollection<string>()));
             }
             else
             {

@@ -94,7 +94,7 @@ namespace Logistics
                 // Search results are filtered from this collection, so it must be set before
                 // SbViewManifest_TextChanged can filter anything.
                 ViewManifests = new ObservableCollection<ViewManifestData>(lstView);
-                lstManifest.ItemsSource = (ViewManifests);
+                lstManifest.ItemsSource = ViewManifests;
                 CountAwb.Text = " Total Count = " + ViewManifests.Count.ToString();
 
                 await PopupNavigation.Instance.PopAsync(true);
