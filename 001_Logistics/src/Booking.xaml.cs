@@ -99,7 +99,7 @@ namespace Logistics
                     user = Xamarin.Forms.Application.Current.Properties["lbluser"] as string;
                     Origin = Xamarin.Forms.Application.Current.Properties["Origin"] as string;
                     url = Xamarin.Forms.Application.Current.Properties["CompanyURL"] as string;
-                    await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Indicator(ind));
+                    await Navigation.PushPopupAsync(new Indicator(ind));
                     string Pcontent = await client.GetStringAsync(url + UrlProduct);
                     posts = JsonConvert.DeserializeObject<List<Model.BindingData>>(Pcontent);
                     mode = new ObservableCollection<Model.BindingData>(posts);
@@ -364,7 +364,7 @@ namespace Logistics
                             string OriginName = Xamarin.Forms.Application.Current.Properties["OrignName"] as string;
 
 
-                            await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Indicator(ind));
+                            await Navigation.PushPopupAsync(new Indicator(ind));
                             // The manifest status lookup uses the mode code, the part before '-',
                             // together with the origin.
                             string attache = etrMode.Text.Split('-')[0] + "&Location=" + this.Origin;
@@ -635,7 +635,7 @@ namespace Logistics
                             // This local Origin shadows the field, with the same property key.
                             string Origin = Xamarin.Forms.Application.Current.Properties["Origin"] as string;
                             string OriginName = Xamarin.Forms.Application.Current.Properties["OrignName"] as string;
-                            await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Indicator(ind));
+                            await Navigation.PushPopupAsync(new Indicator(ind));
                             // The reply is discarded. The booking below still sends etrAwbNo.Text,
                             // which is hidden in this mode. The server-assigned number comes back
                             // in info.AwbNo.
@@ -1087,7 +1087,7 @@ namespace Logistics
             if (etrConsignor.Text.Length > 1)
             {
                 string loca = "";
-                await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Indicator(ind));
+                await Navigation.PushPopupAsync(new Indicator(ind));
                 try
                 {
                     // Only the part before the first '-' is sent, so suggestion text is expected

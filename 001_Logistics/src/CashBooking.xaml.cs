@@ -99,7 +99,7 @@ namespace Logistics
                 user = Application.Current.Properties["lbluser"] as string;
                 Origin = Application.Current.Properties["Origin"] as string;
                 url = Application.Current.Properties["CompanyURL"] as string;
-                await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Indicator(ind));
+                await Navigation.PushPopupAsync(new Indicator(ind));
                 try
                 {
                     // The load order matters because posts is reused for products, destinations
@@ -536,7 +536,7 @@ namespace Logistics
                         //---------------------------end here--------------------------------
 
                         //--------------------------Start here Booking Postalservices
-                        await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Indicator(ind));       //loading page
+                        await Navigation.PushPopupAsync(new Indicator(ind));       //loading page
                         //-----------------------Get Status and manifest
                         string attache = etrMode.Text.Split('-')[0] + "&Location=" + Origin;
                         string Mode = "";

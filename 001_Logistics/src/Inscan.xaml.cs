@@ -71,7 +71,7 @@ namespace Logistics
             {
                 // The busy popup is pushed before any request; every path that leaves the online
                 // branch must pop it again, or it stays over the page.
-                await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Indicator(ind));
+                await Navigation.PushPopupAsync(new Indicator(ind));
                 string shipmentInscan = "";
                 try
                 {
@@ -149,7 +149,7 @@ namespace Logistics
             Connection = IsBlogReachableAndRunning();
             if (Connection == true)
             {
-                await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Indicator(ind));
+                await Navigation.PushPopupAsync(new Indicator(ind));
 
                 string inscan2 ="";
                 try

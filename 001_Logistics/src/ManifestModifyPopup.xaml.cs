@@ -2,6 +2,7 @@ using System;
 using System.Net.Http;
 using System.Collections.ObjectModel;
 using Rg.Plugins.Popup.Services;
+using Rg.Plugins.Popup.Extensions;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -73,7 +74,7 @@ namespace Logistics
                     bool Error = true;
                     string data = lblAwbno.Text;
                     // A busy indicator popup is shown while the request runs.
-                    await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Indicator(ind), true);
+                    await Navigation.PushPopupAsync(new Indicator(ind), true);
                     // The values are appended to the query string exactly as they are.
                     string strplus = Origin + "&UserName=" + user + "&Manifest=" + ManifestNO + "&AWBNO=" + lblAwbno.Text;
                     string str = "";

@@ -1,4 +1,5 @@
 using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Extensions;
 using Logistics.Model;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -76,7 +77,7 @@ namespace Logistics
             {
 
                 #region Validate Code
-                await Rg.Plugins.Popup.Extensions.NavigationExtension.PushPopupAsync(Navigation, new Indicator(ind), true);
+                await Navigation.PushPopupAsync(new Indicator(ind), true);
 
                 var Pcontent = "";
                 try
