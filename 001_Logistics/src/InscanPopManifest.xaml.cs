@@ -22,7 +22,7 @@ namespace Logistics
         private string Location_Code = "";
         private string LocationName = "";
         string url = "";
-        private ObservableCollection<Model.InscanManifest> inscanByManifest = new ObservableCollection<Model.InscanManifest> { };
+        private ObservableCollection<Model.InscanManifest> inscanByManifest = new ObservableCollection<Model.InscanManifest>();
         HttpClient client = new HttpClient();
         private ListView lst = new ListView();
         private Label lblCount = new Label();
@@ -41,8 +41,8 @@ namespace Logistics
             ManifestNo = manifest;
             // Only the parts before the first and second '-' are kept; "M1-B2" gives Manifest "M1"
             // and Origin "B2", while the full string is kept to find the row.
-            Manifest = manifest.Split(new char[] { '-' })[0];
-            Origin = manifest.Split(new char[] { '-' })[1];
+            Manifest = manifest.Split('-')[0];
+            Origin = manifest.Split('-')[1];
             lblManifest.Text = Manifest;
             inscanByManifest = objManifest;
             lst = list;
