@@ -17,11 +17,11 @@ namespace Logistics
         string Data = "";
         int key = 0;
 
-        public POPUP(string data1,int data2)
+        public POPUP(string data,int key)
         {
             InitializeComponent();
-            Data = data1;
-            key = data2;
+            Data = data;
+            this.key = key;
             lblAwbno.Text = Data;
 
             // Only key 1 or 2 sets a caption; any other value leaves lblDataName empty while the
